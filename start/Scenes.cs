@@ -1,0 +1,39 @@
+using UnityEngine;
+
+namespace Start
+{
+    /// <summary>Builds each scene that SceneManager.LoadScene names, as Unity's scene files would.</summary>
+    public static class Scenes
+    {
+        public static void Build(string sceneName)
+        {
+            switch (sceneName)
+            {
+                case "Welcome": Welcome(); break;
+                case "Main": break;
+            }
+        }
+
+        /// <summary>GameMain with ResPool and DataPool on one object, and the UIManager with its canvas.</summary>
+        static void Welcome()
+        {
+            var main = new GameObject("GameMain");
+            main.SetActive(false);
+            var game = main.AddComponent<GameMain>();
+            game.domainName = App.Options.DomainName;
+            game.ClearAllPreffOnAwake = App.Options.ClearPrefs;
+            main.AddComponent<ResPool>();
+            main.AddComponent<DataPool>();
+
+            var ui = new GameObject("UIManager");
+            ui.SetActive(false);
+            ui.AddComponent<UIManager>();
+            var canvas = new GameObject("Canvas");
+            canvas.AddComponent<Canvas>();
+            canvas.transform.SetParent(ui.transform, false);
+
+            main.SetActive(true);
+            ui.SetActive(true);
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Threading;
+using Start;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Boots the start's Welcome scene on a fresh data folder and steps its frames.</summary>
+    public static class Game
+    {
+        /// <summary>A port on this machine where nothing listens, so the app config fetch fails at once.</summary>
+        public const string NoServer = "http://127.0.0.1:9/";
+
+        public static string NewDataDir()
+        {
+            return Path.Combine(Path.GetTempPath(), "arlib-tests", Guid.NewGuid().ToString("N"));
+        }
+
+        public static string Boot(string data = null, string domain = NoServer, bool offline = false, bool clearPrefs = false)
+        {
+            data = data ?? NewDataDir();
+            App.Boot(new Options { DataPath = data, DomainName = domain, Offline = offline, ClearPrefs = clearPrefs });
+            return data;
+        }
+
+        /// <summary>Runs frames until the condition holds; fails past the game-time limit.</summary>
+        public static void Until(Func<bool> condition, float seconds = 20f)
+        {
+            for (float t = 0; t < seconds; t += Engine.FrameStep)
+            {
+                if (condition()) return;
+                Engine.Frame();
+                Thread.Sleep(1);
+            }
+            Assert.Fail("condition not met in " + seconds + " s; screen:\n" + App.Show());
+        }
+
+        public static bool Shows(string text) { return App.Show().Contains(text); }
+
+        public static void Run(float seconds) { App.Run(seconds); }
+
+        /// <summary>Boots a second start on a folder whose first start has passed the guide.</summary>
+        public static string BootToShelf(string domain = NoServer)
+        {
+            var data = Boot(domain: domain);
+            Until(() => Shows("UIGuide"));
+            Boot(data, domain);
+            Until(() => Shows("UIBookShelf") && Shows("TextName"));
+            return data;
+        }
+    }
+}
