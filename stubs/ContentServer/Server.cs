@@ -1,0 +1,112 @@
+// Stand-in for the app's content server, which can't be had: serves the files of a folder over
+// HTTP on 127.0.0.1. Its /activate route stands in for the activation (licence) server and
+// always refuses.
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+
+namespace ContentServer
+{
+    public sealed class Server : IDisposable
+    {
+        /// <summary>The answer that DataPool.RemoteAuthentication maps to a refusal.</summary>
+        public const string Refusal = "请购买激活码!";
+
+        readonly HttpListener mListener = new HttpListener();
+        readonly string mRoot;
+
+        public string Url { get; }
+
+        public Server(string root, int port)
+        {
+            mRoot = Path.GetFullPath(root);
+            Url = "http://127.0.0.1:" + port + "/";
+            mListener.Prefixes.Add(Url);
+            mListener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        /// <summary>A free port on this machine, for tests.</summary>
+        public static int FreePort()
+        {
+            var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        void Serve()
+        {
+            while (mListener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = mListener.GetContext(); }
+                catch (Exception) { return; }
+                ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+            }
+        }
+
+        void Answer(HttpListenerContext ctx)
+        {
+            var response = ctx.Response;
+            try
+            {
+                string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/');
+                Console.WriteLine("[content-server] " + ctx.Request.HttpMethod + " /" + path);
+                if (path == "activate")
+                {
+                    Send(response, Encoding.UTF8.GetBytes(Refusal));
+                    return;
+                }
+                string file = Path.GetFullPath(Path.Combine(mRoot, path));
+                if (!file.StartsWith(mRoot + Path.DirectorySeparatorChar) || !File.Exists(file))
+                {
+                    response.StatusCode = 404;
+                    response.Close();
+                    return;
+                }
+                Send(response, File.ReadAllBytes(file));
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("[content-server] " + ex.Message);
+                response.Abort();
+            }
+        }
+
+        static void Send(HttpListenerResponse response, byte[] body)
+        {
+            response.ContentLength64 = body.Length;
+            response.OutputStream.Write(body, 0, body.Length);
+            response.Close();
+        }
+
+        public void Dispose()
+        {
+            mListener.Stop();
+            mListener.Close();
+        }
+    }
+
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length < 1 || !int.TryParse(args[0], out int port))
+            {
+                Console.Error.WriteLine("usage: content-server PORT [FOLDER]");
+                return 2;
+            }
+            string root = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "www");
+            using (var server = new Server(root, port))
+            {
+                Console.WriteLine("serving " + root + " at " + server.Url + " (Ctrl+C to stop)");
+                Thread.Sleep(Timeout.Infinite);
+            }
+            return 0;
+        }
+    }
+}
