@@ -73,6 +73,13 @@ namespace Start
                 case "type":
                     Find(arg).GetComponent<InputField>().Type(rest);
                     break;
+                case "pause":
+                case "resume":
+                    Engine.Broadcast("OnApplicationPause", words[0] == "pause");
+                    break;
+                case "focus":
+                    Engine.Broadcast("OnApplicationFocus", bool.Parse(arg));
+                    break;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     return;

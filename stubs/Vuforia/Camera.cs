@@ -1,5 +1,6 @@
 // Stand-in for Vuforia's camera (VuforiaBehaviour, CameraDevice, Image). Vuforia, the AR device's
-// SDK, can't be had; the locked-book issue completes the camera's work.
+// SDK, can't be had: the camera "starts" when the AR camera's VuforiaBehaviour starts, prints what
+// it is told, and pauses with the engine's OnApplicationPause.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,12 +13,40 @@ namespace Vuforia
 
         readonly List<Action> mStarted = new List<Action>();
         readonly List<Action<bool>> mPaused = new List<Action<bool>>();
+        bool mCameraStarted;
 
         void Awake() { Instance = this; }
 
-        public void RegisterVuforiaStartedCallback(Action callback) { mStarted.Add(callback); }
+        /// <summary>Called at once when the camera has already started.</summary>
+        public void RegisterVuforiaStartedCallback(Action callback)
+        {
+            mStarted.Add(callback);
+            if (mCameraStarted) callback();
+        }
 
         public void RegisterOnPauseCallback(Action<bool> callback) { mPaused.Add(callback); }
+
+        /// <summary>Runs after every Start of the scene's first frame, as the device camera comes up later.</summary>
+        void Update()
+        {
+            if (mCameraStarted) return;
+            CameraDevice.Instance.Init(CameraDevice.CameraDirection.CAMERA_DEFAULT);
+            CameraDevice.Instance.Start();
+            mCameraStarted = true;
+            foreach (var callback in mStarted.ToArray()) callback();
+        }
+
+        void OnApplicationPause(bool paused)
+        {
+            foreach (var callback in mPaused.ToArray()) callback(paused);
+        }
+
+        void OnDestroy()
+        {
+            if (Instance == this) Instance = null;
+            CameraDevice.Instance.Stop();
+            CameraDevice.Instance.Deinit();
+        }
     }
 
     public class CameraDevice
@@ -28,12 +57,46 @@ namespace Vuforia
 
         public static CameraDevice Instance { get; } = new CameraDevice();
 
-        public bool Init(CameraDirection direction) { return true; }
-        public bool Deinit() { return true; }
-        public bool Start() { return true; }
-        public bool Stop() { return true; }
-        public bool SetFocusMode(FocusMode mode) { return true; }
+        public CameraDirection Direction { get; private set; }
+        public FocusMode Focus { get; private set; }
+        public bool Running { get; private set; }
+
+        public bool Init(CameraDirection direction)
+        {
+            Direction = direction;
+            Console.WriteLine("[Camera] init " + direction);
+            return true;
+        }
+
+        public bool Deinit()
+        {
+            Console.WriteLine("[Camera] deinit");
+            return true;
+        }
+
+        public bool Start()
+        {
+            Running = true;
+            Console.WriteLine("[Camera] start");
+            return true;
+        }
+
+        public bool Stop()
+        {
+            Running = false;
+            Console.WriteLine("[Camera] stop");
+            return true;
+        }
+
+        public bool SetFocusMode(FocusMode mode)
+        {
+            Focus = mode;
+            Console.WriteLine("[Camera] focus " + mode);
+            return true;
+        }
+
         public bool SetFrameFormat(Image.PIXEL_FORMAT format, bool enabled) { return true; }
+
         public Image GetCameraImage(Image.PIXEL_FORMAT format) { return null; }
     }
 
