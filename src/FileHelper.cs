@@ -300,7 +300,7 @@ public class FileHelper
         foreach (string file in fileList)
         {
             string filePath = Path.GetFileName(file);
-            string path2 = targetPath + "\\" + filePath;
+            string path2 = Path.Combine(targetPath, filePath);
             if (File.Exists(path2))
             {
                 File.Delete(path2);
