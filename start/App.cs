@@ -73,6 +73,10 @@ namespace Start
                 case "type":
                     Find(arg).GetComponent<InputField>().Type(rest);
                     break;
+                case "swipe":
+                    // The finger moves DX, DY pixels within one frame.
+                    FingerGestures.Swipe(new Vector2(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(rest, CultureInfo.InvariantCulture)), Engine.FrameStep);
+                    break;
                 case "pause":
                 case "resume":
                     Engine.Broadcast("OnApplicationPause", words[0] == "pause");

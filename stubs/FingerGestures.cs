@@ -1,5 +1,6 @@
-// Stand-in for FingerGestures, a touch-gesture plug-in that can't be had. The bookshelf issue
-// completes the swipe recognizer's work.
+// Stand-in for FingerGestures, a touch-gesture plug-in that can't be had: its swipe recognizer
+// turns a finger's move into a SwipeGesture and raises OnGestureEvent.
+using System;
 using UnityEngine;
 
 public class Gesture { }
@@ -20,4 +21,17 @@ public static class FingerGestures
     public delegate void GestureEventHandler(Gesture gesture);
 
     public static event GestureEventHandler OnGestureEvent;
+
+    // The eight 45-degree sectors counter-clockwise from the right, screen y pointing up.
+    static readonly SwipeDirection[] Sectors = { SwipeDirection.Right, SwipeDirection.RightUp, SwipeDirection.Up,
+        SwipeDirection.LeftUp, SwipeDirection.Left, SwipeDirection.LeftDown, SwipeDirection.Down, SwipeDirection.RightDown };
+
+    /// <summary>Recognizes a swipe of that move made in that many seconds; no move is no swipe.</summary>
+    public static void Swipe(Vector2 move, float seconds)
+    {
+        if (move.magnitude == 0) return;
+        int sector = (int)Math.Round(Math.Atan2(move.y, move.x) / (Math.PI / 4));
+        var gesture = new SwipeGesture { Move = move, Velocity = move.magnitude / seconds, Direction = Sectors[(sector + 8) % 8] };
+        if (OnGestureEvent != null) OnGestureEvent(gesture);
+    }
 }
