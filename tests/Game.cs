@@ -49,7 +49,7 @@ namespace Tests
             var data = Boot(domain: domain);
             Until(() => Shows("UIGuide"));
             Boot(data, domain);
-            Until(() => Shows("UIBookShelf") && Shows("TextName"));
+            Until(() => Shows("\"Little Bear Sleeps\""));
             return data;
         }
     }
