@@ -77,6 +77,9 @@ namespace Start
                 case "resume":
                     Engine.Broadcast("OnApplicationPause", words[0] == "pause");
                     break;
+                case "camera":
+                    Vuforia.CameraDevice.Instance.FrameFile = arg;
+                    break;
                 case "focus":
                     Engine.Broadcast("OnApplicationFocus", bool.Parse(arg));
                     break;

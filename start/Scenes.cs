@@ -11,6 +11,7 @@ namespace Start
             {
                 case "Welcome": Welcome(); break;
                 case "Main": break;
+                case "QRScanner": QRScanner(); break;
             }
         }
 
@@ -34,6 +35,16 @@ namespace Start
 
             main.SetActive(true);
             ui.SetActive(true);
+        }
+
+        /// <summary>The AR camera: Vuforia's camera with the QR scanner.</summary>
+        static void QRScanner()
+        {
+            var camera = new GameObject("ARCamera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<Vuforia.VuforiaBehaviour>();
+            camera.AddComponent<QRScannerBhvr>();
         }
     }
 }

@@ -55,7 +55,7 @@ namespace ContentServer
             try
             {
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/');
-                Console.WriteLine("[content-server] " + ctx.Request.HttpMethod + " /" + path);
+                Console.WriteLine("[content-server] " + ctx.Request.HttpMethod + " /" + path + ctx.Request.Url.Query);
                 if (path == "activate")
                 {
                     Send(response, Encoding.UTF8.GetBytes(Refusal));

@@ -1,8 +1,11 @@
 // Stand-in for Vuforia's camera (VuforiaBehaviour, CameraDevice, Image). Vuforia, the AR device's
 // SDK, can't be had: the camera "starts" when the AR camera's VuforiaBehaviour starts, prints what
-// it is told, and pauses with the engine's OnApplicationPause.
+// it is told, and pauses with the engine's OnApplicationPause. Its frames are read from an image
+// file (the start's `camera FILE` command).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using StbImageSharp;
 using UnityEngine;
 
 namespace Vuforia
@@ -70,6 +73,7 @@ namespace Vuforia
 
         public bool Deinit()
         {
+            mFormats.Clear();
             Console.WriteLine("[Camera] deinit");
             return true;
         }
@@ -95,9 +99,28 @@ namespace Vuforia
             return true;
         }
 
-        public bool SetFrameFormat(Image.PIXEL_FORMAT format, bool enabled) { return true; }
+        readonly HashSet<Image.PIXEL_FORMAT> mFormats = new HashSet<Image.PIXEL_FORMAT>();
 
-        public Image GetCameraImage(Image.PIXEL_FORMAT format) { return null; }
+        /// <summary>The image file the camera sees; none, no frame.</summary>
+        public string FrameFile { get; set; }
+
+        public bool SetFrameFormat(Image.PIXEL_FORMAT format, bool enabled)
+        {
+            if (enabled) mFormats.Add(format); else mFormats.Remove(format);
+            Console.WriteLine("[Camera] frame format " + format + (enabled ? " on" : " off"));
+            return true;
+        }
+
+        /// <summary>The frame file in a registered format (grayscale, RGB888 or RGBA8888), top row first.</summary>
+        public Image GetCameraImage(Image.PIXEL_FORMAT format)
+        {
+            var components = format == Image.PIXEL_FORMAT.GRAYSCALE ? ColorComponents.Grey
+                : format == Image.PIXEL_FORMAT.RGB888 ? ColorComponents.RedGreenBlue
+                : format == Image.PIXEL_FORMAT.RGBA8888 ? ColorComponents.RedGreenBlueAlpha : ColorComponents.Default;
+            if (!mFormats.Contains(format) || components == ColorComponents.Default || !File.Exists(FrameFile)) return null;
+            var frame = ImageResult.FromMemory(File.ReadAllBytes(FrameFile), components);
+            return new Image { Pixels = frame.Data, Width = frame.Width, Height = frame.Height, BufferWidth = frame.Width };
+        }
     }
 
     public class Image
