@@ -80,6 +80,9 @@ namespace Start
                 case "focus":
                     Engine.Broadcast("OnApplicationFocus", bool.Parse(arg));
                     break;
+                case "network":
+                    Application.internetReachability = arg == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    break;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     return;

@@ -45,7 +45,7 @@ namespace ContentServer
                 HttpListenerContext ctx;
                 try { ctx = mListener.GetContext(); }
                 catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Answer(ctx));
+                new Thread(() => Answer(ctx)) { IsBackground = true }.Start();
             }
         }
 
@@ -77,10 +77,15 @@ namespace ContentServer
             }
         }
 
+        /// <summary>Sends the body in 256-byte pieces 50 ms apart, so a download lasts several frames.</summary>
         static void Send(HttpListenerResponse response, byte[] body)
         {
             response.ContentLength64 = body.Length;
-            response.OutputStream.Write(body, 0, body.Length);
+            for (int i = 0; i < body.Length; i += 256)
+            {
+                if (i > 0) Thread.Sleep(50);
+                response.OutputStream.Write(body, i, Math.Min(256, body.Length - i));
+            }
             response.Close();
         }
 

@@ -18,7 +18,7 @@ namespace Vuforia
         public string TrackableName { get { return mTrackableName; } }
         public Status CurrentStatus { get { return mStatus; } }
 
-        [SerializeField] string mTrackableName;
+        [SerializeField] protected string mTrackableName;
         Status mStatus = Status.NOT_FOUND;
         readonly List<ITrackableEventHandler> mHandlers = new List<ITrackableEventHandler>();
 
