@@ -80,6 +80,14 @@ namespace Start
                 case "focus":
                     Engine.Broadcast("OnApplicationFocus", bool.Parse(arg));
                     break;
+                case "track":
+                    var target = Engine.AllObjects(false).Select(go => go.GetComponent<Vuforia.TrackableBehaviour>()).FirstOrDefault(t => t != null && t.TrackableName == arg);
+                    if (target == null || rest != "found" && rest != "lost") throw new ArgumentException("usage: track TARGET found|lost, with an active target's name");
+                    target.ChangeStatus(rest == "found" ? Vuforia.TrackableBehaviour.Status.TRACKED : Vuforia.TrackableBehaviour.Status.NOT_FOUND);
+                    break;
+                case "tap":
+                    Find(arg).SendMessage("OnTap");
+                    break;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     return;

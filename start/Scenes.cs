@@ -11,6 +11,7 @@ namespace Start
             {
                 case "Welcome": Welcome(); break;
                 case "Main": break;
+                case "ARCard": AR<ARCardSceneManager>(); break;
             }
         }
 
@@ -34,6 +35,18 @@ namespace Start
 
             main.SetActive(true);
             ui.SetActive(true);
+        }
+
+        /// <summary>The AR camera, looking down on the table, and the scene's manager.</summary>
+        static void AR<T>() where T : ARSceneManager
+        {
+            var cam = new GameObject("ARCamera") { tag = "MainCamera" };
+            cam.transform.localEulerAngles = new Vector3(90, 0, 0);
+            cam.AddComponent<Camera>();
+            cam.AddComponent<Vuforia.VuforiaBehaviour>();
+            cam.AddComponent<Vuforia.DatabaseLoadBehaviour>();
+            cam.AddComponent<VuforiaFocusMode>();
+            new GameObject("SceneManager").AddComponent<T>();
         }
     }
 }
