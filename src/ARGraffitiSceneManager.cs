@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Scene manager for the graffiti AR scene; it opens the graffiti view once targets are active.
@@ -35,6 +36,8 @@ public class ARGraffitiSceneManager : ARSceneManager
 
     private void GoToMenu()
     {
+        SceneManager.LoadScene("Main");
+        UIManager.Instance.OpenPanel<UIARGraffitiMenu>();
     }
 
     protected override void LoadActiveTargetComplete()

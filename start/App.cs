@@ -142,7 +142,7 @@ namespace Start
                 case Button _: return " [button]";
                 case Renderer r:
                     var tex = r.sharedMaterial != null ? r.sharedMaterial.mainTexture : null;
-                    return " [renderer " + (r.enabled ? "on" : "off") + (tex != null ? " texture " + tex.name : "") + "]";
+                    return " [renderer " + (r.enabled ? "on" : "off") + (tex != null ? " texture " + (string.IsNullOrEmpty(tex.name) ? tex.width + "x" + tex.height : tex.name) : "") + "]";
                 default: return "";
             }
         }

@@ -12,6 +12,7 @@ namespace Start
                 case "Welcome": Welcome(); break;
                 case "Main": break;
                 case "ARCard": AR<ARCardSceneManager>(); break;
+                case "ARGraffiti": AR<ARGraffitiSceneManager>(); break;
             }
         }
 

@@ -5,20 +5,17 @@ using Start;
 using UnityEngine;
 using Vuforia;
 using Xunit;
+using Focus = Vuforia.CameraDevice.FocusMode;
+using Status = Vuforia.TrackableBehaviour.Status;
 
 namespace Tests
 {
-    /// <summary>Jobs 8 to 11 (card book menu, card viewer, AR card scene, models) and the AR part of 14.</summary>
+    /// <summary>Jobs 8 to 11 (card menu, viewer, AR scene, models) and the AR part of 14.</summary>
     public class ARCardTests
     {
-        static void OpenMenu()
+        static void OpenMenu(bool boot = true)
         {
-            Game.BootToShelf();
-            OpenBook();
-        }
-
-        static void OpenBook()
-        {
+            if (boot) Game.BootToShelf();
             Game.Until(() => Game.Shows("\"Animal Cards\""));
             App.Execute("click Slot3");
             Game.Until(() => Game.Shows("UIARCardMenu"));
@@ -30,7 +27,7 @@ namespace Tests
             Game.Until(() => Engine.ActiveScene == "ARCard" && Game.Shows("UIARCardScene"));
         }
 
-        /// <summary>What the stand-ins print while the action runs.</summary>
+        /// <summary>What is printed during the action.</summary>
         public static string Printed(Action action)
         {
             var old = Console.Out;
@@ -41,7 +38,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MenuShowsTheBooksBackgroundAndOpensViewerShelfAndScene()
+        public void MenuShowsBackgroundOpensViewerShelfAndScene()
         {
             OpenMenu();
             Assert.True(Game.Shows("Background [image menu_animalcards]"));
@@ -49,40 +46,40 @@ namespace Tests
             Assert.True(Game.Shows("UIARCardView") && !Game.Shows("UIARCardMenu"));
             App.Execute("click Btn_Back");
             App.Execute("click Btn_Home");
-            OpenBook();
+            OpenMenu(false);
             OpenScene();
         }
 
         [Fact]
-        public void ViewerPagesThroughTheCardsAndHidesPreAndNextAtTheEnds()
+        public void ViewerPagesCardsHidingPreAndNextAtTheEnds()
         {
             OpenMenu();
+            void Page(string card, bool pre, bool next) => Assert.True(Game.Shows("Text_Title \"" + card + "\"") && Game.Shows(card.ToLower() + "(Clone)")
+                && Game.Shows("Btn_Pre") == pre && Game.Shows("Btn_Next") == next);
             App.Execute("click Btn_View");
-            Assert.True(Game.Shows("Text_Title \"Cat\"") && Game.Shows("cat(Clone)"));
-            Assert.True(Game.Shows("Btn_Next") && !Game.Shows("Btn_Pre"));
+            Page("Cat", false, true);
             App.Execute("click Btn_Next");
-            Assert.True(Game.Shows("Text_Title \"Dog\"") && Game.Shows("dog(Clone)") && !Game.Shows("cat(Clone)"));
-            Assert.True(Game.Shows("Btn_Next") && Game.Shows("Btn_Pre"));
+            Page("Dog", true, true);
+            Assert.False(Game.Shows("cat(Clone)"));
             App.Execute("click Btn_Next");
-            Assert.True(Game.Shows("Text_Title \"Rabbit\"") && !Game.Shows("Btn_Next") && Game.Shows("Btn_Pre"));
+            Page("Rabbit", true, false);
             App.Execute("click Btn_Pre");
-            Assert.True(Game.Shows("Text_Title \"Dog\""));
+            Page("Dog", true, true);
             App.Execute("click Btn_Back");
             Game.Until(() => Game.Shows("UIARCardMenu") && !Game.Shows("UIARCardView"));
         }
 
         [Fact]
-        public void SceneLoadsThePackageShowsTheFoundCardsModelAndTheViewerWhenLost()
+        public void SceneShowsFoundCardsModelAndTheViewerWhenLost()
         {
             OpenMenu();
             OpenScene();
             var db = UnityEngine.Object.FindObjectOfType<DatabaseLoadBehaviour>();
             Assert.Equal(new[] { "animalcards" }, db.mDataSetsToLoad);
             Assert.Equal(new[] { "animalcards" }, db.mDataSetsToActivate);
-            App.Find("animalcards/rabbit");
 
             var printed = Printed(() => App.Execute("track cat found"));
-            var model = App.Find("cat/Model Root/cat(Clone)");
+            var model = App.Find("animalcards/cat/Model Root/cat(Clone)");
             Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), model.transform.localScale);
             Assert.Contains("[Audio] cat(Clone) plays cat_PeiYin", printed);
             Assert.True(Game.Shows("Text_Title \"Cat\"") && !Game.Shows("UIShowModel"));
@@ -96,13 +93,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ModelsPlayTheirVoiceOverTheirActionAndSoundOnTapAndRotateAsSet()
+        public void ModelsPlayVoiceOverTapActionAndSoundRotateAsSet()
         {
             OpenMenu();
             Assert.Contains("[Audio] cat(Clone) plays cat_PeiYin", Printed(() => App.Execute("click Btn_View")));
-            var printed = Printed(() => App.Execute("tap cat(Clone)"));
-            Assert.Contains("[Animator] cat(Clone) plays Sound", printed);
-            Assert.Contains("[Audio] cat(Clone) plays cat_YinXiao", printed);
+            Assert.Contains("[Animator] cat(Clone) plays Sound\n[Audio] cat(Clone) plays cat_YinXiao", Printed(() => App.Execute("tap cat(Clone)")));
             Assert.True(App.Find("cat(Clone)").GetComponent<DragRecognizer>().enabled);
             App.Execute("click Btn_Next");
             App.Execute("click Btn_Next");
@@ -112,19 +107,20 @@ namespace Tests
         [Fact]
         public void FocusModeIsSetWhenVuforiaStartsAndAgainOnResume()
         {
+            var camera = CameraDevice.Instance;
             OpenMenu();
-            CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_NORMAL);
+            camera.SetFocusMode(Focus.FOCUS_MODE_NORMAL);
             OpenScene();
-            Game.Until(() => CameraDevice.Instance.Focus == CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);
-            CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_NORMAL);
+            Game.Until(() => camera.Focus == Focus.FOCUS_MODE_CONTINUOUSAUTO);
+            camera.SetFocusMode(Focus.FOCUS_MODE_NORMAL);
             App.Execute("pause");
-            Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_NORMAL, CameraDevice.Instance.Focus);
+            Assert.Equal(Focus.FOCUS_MODE_NORMAL, camera.Focus);
             App.Execute("resume");
-            Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO, CameraDevice.Instance.Focus);
+            Assert.Equal(Focus.FOCUS_MODE_CONTINUOUSAUTO, camera.Focus);
         }
 
         [Fact]
-        public void SceneOpensItsPanelOnceAndOnlyAfterEveryPackageHasLoaded()
+        public void ScenePanelOpensOnceAfterEveryPackageLoaded()
         {
             OpenMenu();
             ARCardSceneManager.Load(new List<string> { "animalcards", "nosuch" });
@@ -140,19 +136,17 @@ namespace Tests
         }
 
         [Fact]
-        public void DetectedTrackedAndExtendedTrackedCountAsFoundAndOtherStatusesAsLost()
+        public void DetectedTrackedExtendedAreFoundOthersLost()
         {
             OpenMenu();
             OpenScene();
             var cat = App.Find("animalcards/cat").GetComponent<TrackableBehaviour>();
-            foreach (TrackableBehaviour.Status status in Enum.GetValues(typeof(TrackableBehaviour.Status)))
+            foreach (Status status in Enum.GetValues(typeof(Status)))
             {
                 cat.ChangeStatus(status);
                 Engine.Frame();
-                bool found = status == TrackableBehaviour.Status.DETECTED || status == TrackableBehaviour.Status.TRACKED
-                    || status == TrackableBehaviour.Status.EXTENDED_TRACKED;
-                Assert.Equal(found, Game.Shows("Model Root"));
-                Assert.Equal(!found, Game.Shows("UIShowModel"));
+                Assert.Equal(status >= Status.DETECTED, Game.Shows("Model Root"));
+                Assert.Equal(status < Status.DETECTED, Game.Shows("UIShowModel"));
             }
         }
     }

@@ -295,7 +295,12 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
+                    // Events keep no runtime listeners; a serialized one exists even when the code leaves it null.
+                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+                    {
+                        if (f.GetValue(to) == null) f.SetValue(to, Activator.CreateInstance(f.FieldType));
+                        continue;
+                    }
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
         }

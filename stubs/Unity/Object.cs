@@ -157,7 +157,9 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            var r = go.AddComponent<MeshRenderer>();
+            r.sharedMaterial = new Material(Shader.Find("Standard"));
+            if (type == PrimitiveType.Quad) r.meshSize = new Vector3(1, 1, 0);
             return go;
         }
     }
