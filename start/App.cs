@@ -90,6 +90,14 @@ namespace Start
                 case "network":
                     Application.internetReachability = arg == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                     break;
+                case "track":
+                    var target = Engine.AllObjects(false).Select(go => go.GetComponent<Vuforia.TrackableBehaviour>()).FirstOrDefault(t => t != null && t.TrackableName == arg);
+                    if (target == null || rest != "found" && rest != "lost") throw new ArgumentException("usage: track TARGET found|lost, with an active target's name");
+                    target.ChangeStatus(rest == "found" ? Vuforia.TrackableBehaviour.Status.TRACKED : Vuforia.TrackableBehaviour.Status.NOT_FOUND);
+                    break;
+                case "tap":
+                    Find(arg).SendMessage("OnTap");
+                    break;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     return;
@@ -144,7 +152,7 @@ namespace Start
                 case Button _: return " [button]";
                 case Renderer r:
                     var tex = r.sharedMaterial != null ? r.sharedMaterial.mainTexture : null;
-                    return " [renderer " + (r.enabled ? "on" : "off") + (tex != null ? " texture " + tex.name : "") + "]";
+                    return " [renderer " + (r.enabled ? "on" : "off") + (tex != null ? " texture " + (string.IsNullOrEmpty(tex.name) ? tex.width + "x" + tex.height : tex.name) : "") + "]";
                 default: return "";
             }
         }

@@ -12,6 +12,8 @@ namespace Start
                 case "Welcome": Welcome(); break;
                 case "Main": break;
                 case "QRScanner": QRScanner(); break;
+                case "ARCard": AR<ARCardSceneManager>(); break;
+                case "ARGraffiti": AR<ARGraffitiSceneManager>(); break;
             }
         }
 
@@ -45,6 +47,18 @@ namespace Start
             camera.AddComponent<Camera>();
             camera.AddComponent<Vuforia.VuforiaBehaviour>();
             camera.AddComponent<QRScannerBhvr>();
+        }
+
+        /// <summary>The AR camera, looking down on the table, and the scene's manager.</summary>
+        static void AR<T>() where T : ARSceneManager
+        {
+            var cam = new GameObject("ARCamera") { tag = "MainCamera" };
+            cam.transform.localEulerAngles = new Vector3(90, 0, 0);
+            cam.AddComponent<Camera>();
+            cam.AddComponent<Vuforia.VuforiaBehaviour>();
+            cam.AddComponent<Vuforia.DatabaseLoadBehaviour>();
+            cam.AddComponent<VuforiaFocusMode>();
+            new GameObject("SceneManager").AddComponent<T>();
         }
     }
 }

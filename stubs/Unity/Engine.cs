@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<float, Object>> sDestroys = new List<KeyValuePair<float, Object>>();
         static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
         static string sPendingScene;
+        static bool sInFrame;
 
         /// <summary>Builds the named scene's objects; set by the start program.</summary>
         public static Action<string> SceneBuilder;
@@ -64,6 +65,7 @@ namespace UnityEngine
         /// <summary>One frame: scene load, Start, FixedUpdate, Update, coroutines, end of frame, destroys.</summary>
         public static void Frame()
         {
+            sInFrame = true;
             if (sPendingScene != null)
             {
                 var s = sPendingScene;
@@ -89,6 +91,7 @@ namespace UnityEngine
             }
             FrameCount++;
             Time += FrameStep;
+            sInFrame = false;
         }
 
         public static void Frames(int count)
@@ -295,7 +298,12 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
+                    // Events keep no runtime listeners; a serialized one exists even when the code leaves it null.
+                    if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+                    {
+                        if (f.GetValue(to) == null) f.SetValue(to, Activator.CreateInstance(f.FieldType));
+                        continue;
+                    }
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
         }
@@ -367,7 +375,8 @@ namespace UnityEngine
                 return;
             }
             co.wait = co.routine.Current;
-            co.yieldFrame = FrameCount;
+            // A yield made between frames (a typed command) counts as made in the frame before.
+            co.yieldFrame = sInFrame ? FrameCount : FrameCount - 1;
             if (co.wait is WaitForSeconds w) w.until = Time + w.seconds;
         }
     }

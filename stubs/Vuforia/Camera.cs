@@ -101,8 +101,18 @@ namespace Vuforia
 
         readonly HashSet<Image.PIXEL_FORMAT> mFormats = new HashSet<Image.PIXEL_FORMAT>();
 
-        /// <summary>The image file the camera sees; none, no frame.</summary>
-        public string FrameFile { get; set; }
+        string mFrameFile;
+
+        /// <summary>The image file the camera sees; none, no frame. The renderer shows it too.</summary>
+        public string FrameFile
+        {
+            get { return mFrameFile; }
+            set
+            {
+                mFrameFile = value;
+                VuforiaRenderer.Instance.SetFrame(File.Exists(value) ? Texture2D.FromFile(value, Path.GetFileName(value)) : null);
+            }
+        }
 
         public bool SetFrameFormat(Image.PIXEL_FORMAT format, bool enabled)
         {

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Start;
+using UnityEngine;
+using Vuforia;
+using Xunit;
+using Focus = Vuforia.CameraDevice.FocusMode;
+using Status = Vuforia.TrackableBehaviour.Status;
+
+namespace Tests
+{
+    /// <summary>Jobs 8 to 11 (card menu, viewer, AR scene, models) and the AR part of 14.</summary>
+    public class ARCardTests
+    {
+        static void OpenMenu(bool boot = true)
+        {
+            if (boot) Game.BootToShelf();
+            Game.Until(() => Game.Shows("\"Animal Cards\""));
+            App.Execute("click Slot3");
+            Game.Until(() => Game.Shows("UIARCardMenu"));
+        }
+
+        static void OpenScene()
+        {
+            App.Execute("click Btn_Scene");
+            Game.Until(() => Engine.ActiveScene == "ARCard" && Game.Shows("UIARCardScene"));
+        }
+
+        /// <summary>What is printed during the action.</summary>
+        public static string Printed(Action action)
+        {
+            var old = Console.Out;
+            var w = new StringWriter();
+            Console.SetOut(w);
+            try { action(); } finally { Console.SetOut(old); }
+            return w.ToString();
+        }
+
+        [Fact]
+        public void MenuShowsBackgroundOpensViewerShelfAndScene()
+        {
+            OpenMenu();
+            Assert.True(Game.Shows("Background [image menu_animalcards]"));
+            App.Execute("click Btn_View");
+            Assert.True(Game.Shows("UIARCardView") && !Game.Shows("UIARCardMenu"));
+            App.Execute("click Btn_Back");
+            App.Execute("click Btn_Home");
+            OpenMenu(false);
+            OpenScene();
+        }
+
+        [Fact]
+        public void ViewerPagesCardsHidingPreAndNextAtTheEnds()
+        {
+            OpenMenu();
+            void Page(string card, bool pre, bool next) => Assert.True(Game.Shows("Text_Title \"" + card + "\"") && Game.Shows(card.ToLower() + "(Clone)")
+                && Game.Shows("Btn_Pre") == pre && Game.Shows("Btn_Next") == next);
+            App.Execute("click Btn_View");
+            Page("Cat", false, true);
+            App.Execute("click Btn_Next");
+            Page("Dog", true, true);
+            Assert.False(Game.Shows("cat(Clone)"));
+            App.Execute("click Btn_Next");
+            Page("Rabbit", true, false);
+            App.Execute("click Btn_Pre");
+            Page("Dog", true, true);
+            App.Execute("click Btn_Back");
+            Game.Until(() => Game.Shows("UIARCardMenu") && !Game.Shows("UIARCardView"));
+        }
+
+        [Fact]
+        public void SceneShowsFoundCardsModelAndTheViewerWhenLost()
+        {
+            OpenMenu();
+            OpenScene();
+            var db = UnityEngine.Object.FindObjectOfType<DatabaseLoadBehaviour>();
+            Assert.Equal(new[] { "animalcards" }, db.mDataSetsToLoad);
+            Assert.Equal(new[] { "animalcards" }, db.mDataSetsToActivate);
+
+            var printed = Printed(() => App.Execute("track cat found"));
+            var model = App.Find("animalcards/cat/Model Root/cat(Clone)");
+            Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), model.transform.localScale);
+            Assert.Contains("[Audio] cat(Clone) plays cat_PeiYin", printed);
+            Assert.True(Game.Shows("Text_Title \"Cat\"") && !Game.Shows("UIShowModel"));
+
+            App.Execute("track cat lost");
+            Assert.False(model.activeInHierarchy);
+            App.Find("UIShowModel/Model/cat(Clone)");
+
+            App.Execute("click Btn_Back");
+            Game.Until(() => Engine.ActiveScene == "Main" && Game.Shows("UIARCardMenu"));
+        }
+
+        [Fact]
+        public void ModelsPlayVoiceOverTapActionAndSoundRotateAsSet()
+        {
+            OpenMenu();
+            Assert.Contains("[Audio] cat(Clone) plays cat_PeiYin", Printed(() => App.Execute("click Btn_View")));
+            Assert.Contains("[Animator] cat(Clone) plays Sound\n[Audio] cat(Clone) plays cat_YinXiao", Printed(() => App.Execute("tap cat(Clone)")));
+            Assert.True(App.Find("cat(Clone)").GetComponent<DragRecognizer>().enabled);
+            App.Execute("click Btn_Next");
+            App.Execute("click Btn_Next");
+            Assert.False(App.Find("rabbit(Clone)").GetComponent<DragRecognizer>().enabled);
+        }
+
+        [Fact]
+        public void FocusModeIsSetWhenVuforiaStartsAndAgainOnResume()
+        {
+            var camera = CameraDevice.Instance;
+            OpenMenu();
+            camera.SetFocusMode(Focus.FOCUS_MODE_NORMAL);
+            OpenScene();
+            Game.Until(() => camera.Focus == Focus.FOCUS_MODE_CONTINUOUSAUTO);
+            camera.SetFocusMode(Focus.FOCUS_MODE_NORMAL);
+            App.Execute("pause");
+            Assert.Equal(Focus.FOCUS_MODE_NORMAL, camera.Focus);
+            App.Execute("resume");
+            Assert.Equal(Focus.FOCUS_MODE_CONTINUOUSAUTO, camera.Focus);
+        }
+
+        [Fact]
+        public void ScenePanelOpensOnceAfterEveryPackageLoaded()
+        {
+            OpenMenu();
+            ARCardSceneManager.Load(new List<string> { "animalcards", "nosuch" });
+            Game.Run(0.5f);
+            App.Find("animalcards");
+            Assert.False(Game.Shows("UIARCardScene"));
+
+            ARCardSceneManager.Load(new List<string> { "animalcards", "animalcards" });
+            Game.Until(() => Game.Shows("UIARCardScene"));
+            // Opened twice, the panel would be its own history, and Back would reopen it.
+            App.Execute("click Btn_Back");
+            Game.Until(() => Game.Shows("UIARCardMenu") && !Game.Shows("UIARCardScene"));
+        }
+
+        [Fact]
+        public void DetectedTrackedExtendedAreFoundOthersLost()
+        {
+            OpenMenu();
+            OpenScene();
+            var cat = App.Find("animalcards/cat").GetComponent<TrackableBehaviour>();
+            foreach (Status status in Enum.GetValues(typeof(Status)))
+            {
+                cat.ChangeStatus(status);
+                Engine.Frame();
+                Assert.Equal(status >= Status.DETECTED, Game.Shows("Model Root"));
+                Assert.Equal(status < Status.DETECTED, Game.Shows("UIShowModel"));
+            }
+        }
+    }
+}
