@@ -8,9 +8,10 @@ public class UIGuide : UIBhvr
 {
     public Button ui_Btn_Start;
 
-    protected override void Start()
+    protected override void Awake()
     {
         AutoSetGoProperty(this);
+        base.Awake();
     }
 
     protected override void AddListener()
