@@ -27,16 +27,6 @@ namespace Tests
             Game.Until(() => Engine.ActiveScene == "ARCard" && Game.Shows("UIARCardScene"));
         }
 
-        /// <summary>What is printed during the action.</summary>
-        public static string Printed(Action action)
-        {
-            var old = Console.Out;
-            var w = new StringWriter();
-            Console.SetOut(w);
-            try { action(); } finally { Console.SetOut(old); }
-            return w.ToString();
-        }
-
         [Fact]
         public void MenuShowsBackgroundOpensViewerShelfAndScene()
         {
@@ -78,7 +68,7 @@ namespace Tests
             Assert.Equal(new[] { "animalcards" }, db.mDataSetsToLoad);
             Assert.Equal(new[] { "animalcards" }, db.mDataSetsToActivate);
 
-            var printed = Printed(() => App.Execute("track cat found"));
+            var printed = Game.Printed(() => App.Execute("track cat found"));
             var model = App.Find("animalcards/cat/Model Root/cat(Clone)");
             Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), model.transform.localScale);
             Assert.Contains("[Audio] cat(Clone) plays cat_PeiYin", printed);
@@ -96,8 +86,8 @@ namespace Tests
         public void ModelsPlayVoiceOverTapActionAndSoundRotateAsSet()
         {
             OpenMenu();
-            Assert.Contains("[Audio] cat(Clone) plays cat_PeiYin", Printed(() => App.Execute("click Btn_View")));
-            Assert.Contains("[Animator] cat(Clone) plays Sound\n[Audio] cat(Clone) plays cat_YinXiao", Printed(() => App.Execute("tap cat(Clone)")));
+            Assert.Contains("[Audio] cat(Clone) plays cat_PeiYin", Game.Printed(() => App.Execute("click Btn_View")));
+            Assert.Contains("[Animator] cat(Clone) plays Sound\n[Audio] cat(Clone) plays cat_YinXiao", Game.Printed(() => App.Execute("tap cat(Clone)")));
             Assert.True(App.Find("cat(Clone)").GetComponent<DragRecognizer>().enabled);
             App.Execute("click Btn_Next");
             App.Execute("click Btn_Next");

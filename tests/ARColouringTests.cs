@@ -39,7 +39,7 @@ namespace Tests
         public void MenuOpensDownloadQuitsOpensGuideAndScene()
         {
             OpenMenu();
-            Assert.Contains("OpenURL " + AppSetting.remote.orcURL, ARCardTests.Printed(() => App.Execute("click Btn_Download")));
+            Assert.Contains("OpenURL " + AppSetting.remote.orcURL, Game.Printed(() => App.Execute("click Btn_Download")));
             App.Execute("click Btn_Home");
             Assert.True(Engine.QuitRequested);
             App.Execute("click Btn_Guide");
@@ -100,11 +100,11 @@ namespace Tests
         public void ShareNamesTheShotAndSwitchCycles()
         {
             OpenScene();
-            Assert.Contains("[Share] Screenshot @", ARCardTests.Printed(() => App.Execute("click Btn_ShareScreenshots")));
+            Assert.Contains("[Share] Screenshot @", Game.Printed(() => App.Execute("click Btn_ShareScreenshots")));
             typeof(GlobalFunction).GetField("mCamDir", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Dir.CAMERA_DEFAULT);
             foreach (var dir in new[] { Dir.CAMERA_FRONT, Dir.CAMERA_BACK, Dir.CAMERA_FRONT })
             {
-                Assert.Contains("[Camera] stop\n[Camera] deinit\n[Camera] init " + dir + "\n[Camera] start", ARCardTests.Printed(() => App.Execute("click Btn_SwitchCam")));
+                Assert.Contains("[Camera] stop\n[Camera] deinit\n[Camera] init " + dir + "\n[Camera] start", Game.Printed(() => App.Execute("click Btn_SwitchCam")));
                 Assert.Equal(dir, CameraDevice.Instance.Direction);
             }
         }

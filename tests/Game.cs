@@ -39,6 +39,16 @@ namespace Tests
             Assert.Fail("condition not met in " + seconds + " s; screen:\n" + App.Show());
         }
 
+        /// <summary>What is printed during the action.</summary>
+        public static string Printed(Action action)
+        {
+            var old = Console.Out;
+            var w = new StringWriter();
+            Console.SetOut(w);
+            try { action(); } finally { Console.SetOut(old); }
+            return w.ToString();
+        }
+
         public static bool Shows(string text) { return App.Show().Contains(text); }
 
         public static void Run(float seconds) { App.Run(seconds); }

@@ -8,20 +8,10 @@ namespace Tests
     /// <summary>Jobs 16, 17 and 18: logging levels, files, frame callbacks.</summary>
     public class HelpersTests
     {
-        static string Printed(Action log)
-        {
-            var old = Console.Out;
-            var sw = new StringWriter();
-            Console.SetOut(sw);
-            try { log(); }
-            finally { Console.SetOut(old); }
-            return sw.ToString();
-        }
-
         static string LogAll(int level)
         {
             global::Debug.SetLogLevel(level);
-            return Printed(() =>
+            return Game.Printed(() =>
             {
                 global::Debug.Log("info" + level);
                 global::Debug.LogWarning("warn" + level);
@@ -115,7 +105,7 @@ namespace Tests
                 manager.add(() => ++done == 2);
                 manager.add(() => { throwing++; throw new InvalidOperationException("boom"); });
                 manager.add(() => ++going == 4);
-                Printed(() => { for (int i = 0; i < 4; i++) manager.run(); });
+                Game.Printed(() => { for (int i = 0; i < 4; i++) manager.run(); });
                 Assert.Equal((2, 1, 4), (done, throwing, going));
             }
         }
