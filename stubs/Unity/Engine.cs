@@ -94,11 +94,6 @@ namespace UnityEngine
             sInFrame = false;
         }
 
-        public static void Frames(int count)
-        {
-            for (int i = 0; i < count; i++) Frame();
-        }
-
         static List<Behaviour> LiveBehaviours()
         {
             var list = new List<Behaviour>();

@@ -35,7 +35,6 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { mValues[propertyName] = value; }
         public float GetFloat(string propertyName) { return mValues.TryGetValue(propertyName, out var v) ? (float)v : 0f; }
         public void SetMatrix(string propertyName, Matrix4x4 value) { mValues[propertyName] = value; }
-        public Matrix4x4 GetMatrix(string propertyName) { return mValues.TryGetValue(propertyName, out var v) ? (Matrix4x4)v : Matrix4x4.identity; }
     }
 
     public class Renderer : Component
@@ -47,7 +46,6 @@ namespace UnityEngine
 
         public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
         public Material sharedMaterial { get { return mMaterial; } set { mMaterial = value; } }
-        public Material material { get { return mMaterial; } set { mMaterial = value; } }
         public Matrix4x4 localToWorldMatrix { get { return transform.localToWorldMatrix; } }
 
         /// <summary>The world-space box around the mesh's corners.</summary>

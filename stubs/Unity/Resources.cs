@@ -75,9 +75,7 @@ namespace UnityEngine
             mPixels = (Color32[])colors.Clone();
         }
 
-        public int applyCount { get; private set; }
-
-        public void Apply() { applyCount++; }
+        public void Apply() { }
     }
 
     public class Sprite : Object

@@ -41,10 +41,7 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public class PointerEventData
-    {
-        public GameObject pointerPress;
-    }
+    public class PointerEventData { }
 
     public static class EventSystem
     {
@@ -56,8 +53,7 @@ namespace UnityEngine.EventSystems
                 var handlers = t.gameObject.GetComponents<IPointerClickHandler>()
                     .Where(h => ((Behaviour)h).isActiveAndEnabled).ToList();
                 if (handlers.Count == 0) continue;
-                var data = new PointerEventData { pointerPress = t.gameObject };
-                foreach (var h in handlers) h.OnPointerClick(data);
+                foreach (var h in handlers) h.OnPointerClick(new PointerEventData());
                 return true;
             }
             return false;

@@ -62,7 +62,6 @@ namespace Vuforia
 
         public CameraDirection Direction { get; private set; }
         public FocusMode Focus { get; private set; }
-        public bool Running { get; private set; }
 
         public bool Init(CameraDirection direction)
         {
@@ -80,14 +79,12 @@ namespace Vuforia
 
         public bool Start()
         {
-            Running = true;
             Console.WriteLine("[Camera] start");
             return true;
         }
 
         public bool Stop()
         {
-            Running = false;
             Console.WriteLine("[Camera] stop");
             return true;
         }

@@ -17,7 +17,6 @@ namespace Vuforia
         public enum Status { NOT_FOUND, UNKNOWN, UNDEFINED, DETECTED, TRACKED, EXTENDED_TRACKED }
 
         public string TrackableName { get { return mTrackableName; } }
-        public Status CurrentStatus { get { return mStatus; } }
 
         [SerializeField] protected string mTrackableName;
         Status mStatus = Status.NOT_FOUND;
