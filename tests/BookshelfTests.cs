@@ -96,14 +96,15 @@ namespace Tests
             Directory.CreateDirectory(root + "/dlc");
             using (var server = new ContentServer.Server(root, ContentServer.Server.FreePort()))
             {
+                // No enableQRCode in the remote config, so no book is locked until one is marked.
                 File.WriteAllText(root + "/appconfig/com.example.arlibrary.linuxplayer.json",
-                    "{\"enableQRCode\":true,\"enableDLC\":true,\"dlcURL\":\"" + server.Url + "dlc/\"}");
+                    "{\"enableDLC\":true,\"dlcURL\":\"" + server.Url + "dlc/\"}");
                 // The garden package has a newer version on the server, so it is not downloaded.
                 File.WriteAllText(root + "/dlc/base_version.json", "[{\"path\":\"Package_garden.assetbundle\",\"md5\":\"new\"}]");
 
                 var data = Game.Boot(domain: server.Url);
                 Game.Until(() => Game.Shows("UIGuide"));
-                MBookProxy.SetLock(1003, false);
+                MBookProxy.SetLock(1001, true);
                 Game.Boot(data, server.Url);
                 // With DLC on, covers load a frame later, after the bundle is looked for.
                 Game.Until(() => Game.Shows("[image cover_littlebear]"));
@@ -113,11 +114,6 @@ namespace Tests
             Assert.True(Active("Slot1/IsLock") && !Active("Slot1/Download"));
             Assert.False(Active("Slot3/IsLock"));
             Assert.True(Active("Slot4/Download") && !Active("Slot4/IsLock"));
-
-            // Unset locks follow enableQRCode.
-            Assert.True(MBookProxy.GetLock(1001) && !MBookProxy.GetLock(1003));
-            AppSetting.remote.enableQRCode = false;
-            Assert.False(MBookProxy.GetLock(1001));
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the app's content server, which can't be had: serves the files of a folder over
-// HTTP on 127.0.0.1. Its /activate route stands in for the activation (licence) server and
-// always refuses.
+// HTTP GET on 127.0.0.1. Every POST, whatever its path, stands in for the activation (licence)
+// server and is answered with the refusal; files are served to GET alone.
 using System;
 using System.IO;
 using System.Net;
@@ -56,13 +56,13 @@ namespace ContentServer
             {
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/');
                 Console.WriteLine("[content-server] " + ctx.Request.HttpMethod + " /" + path + ctx.Request.Url.Query);
-                if (path == "activate")
+                if (ctx.Request.HttpMethod == "POST")
                 {
                     Send(response, Encoding.UTF8.GetBytes(Refusal));
                     return;
                 }
                 string file = Path.GetFullPath(Path.Combine(mRoot, path));
-                if (!file.StartsWith(mRoot + Path.DirectorySeparatorChar) || !File.Exists(file))
+                if (ctx.Request.HttpMethod != "GET" || !file.StartsWith(mRoot + Path.DirectorySeparatorChar) || !File.Exists(file))
                 {
                     response.StatusCode = 404;
                     response.Close();

@@ -1,4 +1,5 @@
-// Stand-in for Unity's WWW, WWWForm and AssetBundle. file:// URLs read the file; http:// URLs are
+// Stand-in for Unity's WWW, WWWForm and AssetBundle. file:// URLs read the file (a form posted to
+// one fails, as no server answers it); http:// URLs are
 // fetched on a background task (GET, or POST with a form), so isDone and progress move while the
 // game's frames run. While Application.internetReachability is NotReachable, http requests fail.
 using System;
@@ -32,7 +33,9 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            if (url.StartsWith("file://"))
+            if (url.StartsWith("file://") && form != null)
+                mError = "Cannot post a form to " + url;
+            else if (url.StartsWith("file://"))
             {
                 string path = url.Substring("file://".Length);
                 if (File.Exists(path)) mBytes = File.ReadAllBytes(path);
