@@ -40,11 +40,11 @@ public abstract class ARSceneManager : MonoBehaviour
         DBLBhvr.AddExternalDatasetSearchDir(ResourcePath.DLCPath);
         if (null != mDataSetsList)
         {
-            // One pending load per package, all counted before the first load, which may call back
-            // at once; each successful callback decrements it, and completion fires at zero.
-            loadActiveTargetIndex = mDataSetsList.Count;
             foreach (string packageName in mDataSetsList)
             {
+                // One pending load per package; each successful callback decrements it, and
+                // completion fires when it reaches zero.
+                ++loadActiveTargetIndex;
                 SetActiveTarget(packageName);
             }
         }

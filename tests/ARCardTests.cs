@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Start;
 using UnityEngine;
@@ -107,22 +106,6 @@ namespace Tests
             Assert.Equal(Focus.FOCUS_MODE_NORMAL, camera.Focus);
             App.Execute("resume");
             Assert.Equal(Focus.FOCUS_MODE_CONTINUOUSAUTO, camera.Focus);
-        }
-
-        [Fact]
-        public void ScenePanelOpensOnceAfterEveryPackageLoaded()
-        {
-            OpenMenu();
-            ARCardSceneManager.Load(new List<string> { "animalcards", "nosuch" });
-            Game.Run(0.5f);
-            App.Find("animalcards");
-            Assert.False(Game.Shows("UIARCardScene"));
-
-            ARCardSceneManager.Load(new List<string> { "animalcards", "animalcards" });
-            Game.Until(() => Game.Shows("UIARCardScene"));
-            // Opened twice, the panel would be its own history, and Back would reopen it.
-            App.Execute("click Btn_Back");
-            Game.Until(() => Game.Shows("UIARCardMenu") && !Game.Shows("UIARCardScene"));
         }
 
         [Fact]

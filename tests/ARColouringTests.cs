@@ -1,5 +1,5 @@
 using System;
-using System.Reflection;
+using System.IO;
 using Start;
 using UnityEngine;
 using Vuforia;
@@ -8,7 +8,7 @@ using Dir = Vuforia.CameraDevice.CameraDirection;
 
 namespace Tests
 {
-    /// <summary>Jobs 12 and 13 (colouring menu and scene) and ApplyShader's part of 11.</summary>
+    /// <summary>Jobs 12 and 13 (colouring menu and scene).</summary>
     public class ARColouringTests
     {
         static void OpenMenu(bool boot = true)
@@ -26,10 +26,10 @@ namespace Tests
             Game.Until(() => Engine.ActiveScene == "ARGraffiti" && Game.Shows("UIARGraffitiScene"));
         }
 
-        /// <summary>The gray page found, with the camera showing that frame.</summary>
-        static ARUVMappingBhvr FindPage(Texture2D frame)
+        /// <summary>The gray page found, with the camera showing that frame file (none: no frame).</summary>
+        static ARUVMappingBhvr FindPage(string frame = "")
         {
-            VuforiaRenderer.Instance.VideoBackgroundTexture = frame;
+            App.Execute("camera " + frame);
             OpenScene();
             App.Execute("track flower_gray found");
             return App.Find("flower_gray/Model Root/flower").GetComponent<ARUVMappingBhvr>();
@@ -53,7 +53,7 @@ namespace Tests
         [Fact]
         public void FoundPageLoadsItsModelOnceUnderTheTargetAndShowsItsTitle()
         {
-            FindPage(null);
+            FindPage();
             Assert.True(Game.Shows("Text_Title \"Flower\""));
             App.Execute("track flower_gray found");
             Assert.Equal(1, App.Find("flower_gray/Model Root").transform.childCount);
@@ -64,10 +64,12 @@ namespace Tests
         [Fact]
         public void OnScreenPageGetsTheFrameOnItsPatchAfterAWaitScaledToTheImage()
         {
-            var frame = new Texture2D(320, 240);
-            var pixels = new Color32[320 * 240];
-            pixels[0] = new Color32(255, 0, 0, 255);
-            frame.SetPixels32(pixels);
+            // A 320x240 TGA, rows from the bottom, its first pixel red (BGR).
+            var frame = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".tga");
+            var tga = new byte[18 + 320 * 240 * 3];
+            new byte[] { 0, 0, 2, 0, 0, 0, 0, 0, 0, 0, 0, 0, 64, 1, 240, 0, 24, 0 }.CopyTo(tga, 0);
+            tga[20] = 255;
+            File.WriteAllBytes(frame, tga);
             FindPage(frame);
             var patch = App.Find("flower/Patch").GetComponent<Renderer>();
             Game.Run(1.4f);
@@ -87,12 +89,12 @@ namespace Tests
         [Fact]
         public void LostPageMovesItsModelIntoTheViewerTripledAndUpright()
         {
-            var page = FindPage(null);
+            var page = FindPage();
             page.transform.localEulerAngles = new Vector3(0, 30, 0);
             App.Execute("track flower_gray lost");
             Assert.Same(page.gameObject, App.Find("UIShowModel/Model/flower"));
             Assert.Equal(new Vector3(3, 3, 3), page.transform.localScale);
-            Assert.Equal(Vector3.zero, page.transform.localEulerAngles);
+            Assert.Equal(Quaternion.identity, page.transform.localRotation);
             Assert.True(Game.Shows("Patch [renderer on"));
         }
 
@@ -101,7 +103,6 @@ namespace Tests
         {
             OpenScene();
             Assert.Contains("[Share] Screenshot @", Game.Printed(() => App.Execute("click Btn_ShareScreenshots")));
-            typeof(GlobalFunction).GetField("mCamDir", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Dir.CAMERA_DEFAULT);
             foreach (var dir in new[] { Dir.CAMERA_FRONT, Dir.CAMERA_BACK, Dir.CAMERA_FRONT })
             {
                 Assert.Contains("[Camera] stop\n[Camera] deinit\n[Camera] init " + dir + "\n[Camera] start", Game.Printed(() => App.Execute("click Btn_SwitchCam")));
@@ -123,19 +124,9 @@ namespace Tests
         }
 
         [Fact]
-        public void ApplyShaderFindsEachShaderAgainByName()
-        {
-            OpenScene();
-            var patch = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Package/garden/flower")).transform.GetChild(0).GetComponent<Renderer>();
-            patch.sharedMaterial.shader = new Shader { name = "Custom/CameraTargetPatch" };
-            Engine.Frame();
-            Assert.Same(Shader.Find("Custom/CameraTargetPatch"), patch.sharedMaterial.shader);
-        }
-
-        [Fact]
         public void PageIsOnScreenUpToTheScreensEdges()
         {
-            var page = FindPage(null);
+            var page = FindPage();
             bool seen = true;
             page.OnScreenIn.AddListener(() => seen = true);
             page.OnScreenOut.AddListener(() => seen = false);

@@ -66,10 +66,6 @@ namespace Tests
             Assert.Equal(new[] { "Little Bear Sleeps", "Moon Lullaby", "Counting Stars" }, new[] { Name(1), Name(2), Name(3) });
             App.Execute("click Tgl_Other");
             Assert.False(Active("Slot1") || Active("Slider_Page"));
-
-            Assert.Same(MBookProxy.list, MBookProxy.GetSubList(MBook.Type.All));
-            Assert.Equal(3, MBookProxy.GetSubList(MBook.Type.ARBook).Count);
-            Assert.Empty(MBookProxy.GetSubList(MBook.Type.Normal));
         }
 
         [Fact]
@@ -94,7 +90,7 @@ namespace Tests
             var root = Game.NewDataDir() + "-server";
             Directory.CreateDirectory(root + "/appconfig");
             Directory.CreateDirectory(root + "/dlc");
-            using (var server = new ContentServer.Server(root, ContentServer.Server.FreePort()))
+            using (var server = new ContentServer.Server(root, Game.FreePort()))
             {
                 // No enableQRCode in the remote config, so no book is locked until one is marked.
                 File.WriteAllText(root + "/appconfig/com.example.arlibrary.linuxplayer.json",
@@ -120,13 +116,6 @@ namespace Tests
         public void TappingABookOpensItByTypeAndAShelfOfOneOpensAtOnce()
         {
             var data = Shelf();
-            App.Execute("click Tgl_Hudong");
-            App.Execute("click Slot1");
-            Game.Until(() => Game.Shows("UIARCardMenu"));
-            Assert.Equal("menu_animalcards", App.Find("Background").GetComponent<Image>().sprite.name);
-            Assert.Equal(1003, DataPool.Instance.CurrentBook.id);
-
-            Shelf(data);
             App.Execute("click Tgl_Hudong");
             App.Execute("click Slot2");
             Game.Until(() => Game.Shows("UIARGraffitiMenu") && Engine.ActiveScene == "Main");

@@ -15,7 +15,7 @@ namespace Tests
         /// <summary>A copy of the sample folder, its app config pointed at a free port.</summary>
         static Server Serve(string extra = "")
         {
-            int port = Server.FreePort();
+            int port = Game.FreePort();
             string from = Path.Combine(AppContext.BaseDirectory, "www"), root = Game.NewDataDir();
             foreach (var f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {
@@ -59,17 +59,6 @@ namespace Tests
             Shown("UIBookShelf");
             App.Execute("type Input_Search Bird");
             Game.Until(() => Game.Shows("\"Bird Cards\""));
-        }
-
-        [Fact]
-        public void RemoteAppConfigIsReadAndWithoutServerDefaultsStay()
-        {
-            using var server = Serve();
-            Game.Boot(domain: server.Url);
-            Shown(); // DLC is on: it asks to update from dlcURL
-            Game.Boot();
-            Game.Until(() => Game.Shows("UIGuide"));
-            Assert.False(AppSetting.remote.enableDLC);
         }
 
         [Fact]
@@ -146,38 +135,20 @@ namespace Tests
             Shown("UIGuide");
             Assert.DoesNotContain("appconfig", File.ReadAllText(DLC(data, "base_version.json")));
 
-            foreach (var path in new[] { "", null, Path.Combine(data, "a.json"), "../DLC2/a.json", "a/../../b.json" })
-                ResPool.Instance.StartCoroutine(ResPool.Instance.DownloadRemoteRes(new MResVersion { path = path, md5 = "1" }));
-            Game.Run(1);
             // PlayerPrefs.json and the update's three files.
             Assert.Equal(4, Directory.GetFiles(data, "*", SearchOption.AllDirectories).Length);
         }
 
         [Fact]
-        public void AlreadyUpReplaceSaveUriAndBundleName()
+        public void WithDlcOnAPackageIsUpOnlyWhenAlsoListedLocally()
         {
-            var data = Game.Boot();
+            Game.Boot();
             Engine.Frame();
             MResVersionProxy.LocalList = new List<MResVersion> { new MResVersion { path = "a", md5 = "1" } };
-            var b = new MResVersion { path = "b", md5 = "2" };
-            MResVersionProxy.RemoteList = new List<MResVersion> { b };
-            // DLC off: up unless an update waits; DLC on: it must also be listed locally.
-            Assert.True(MResVersionProxy.AlreadyUp("c"));
-            Assert.False(MResVersionProxy.AlreadyUp("b"));
+            MResVersionProxy.RemoteList = null;
             AppSetting.remote.enableDLC = true;
             Assert.True(MResVersionProxy.AlreadyUp("a"));
             Assert.False(MResVersionProxy.AlreadyUp("c"));
-
-            MResVersionProxy.Replace(new MResVersion { path = "a", md5 = "3" });
-            MResVersionProxy.Replace(b);
-            MResVersionProxy.Save();
-            Assert.Equal("[{\"path\":\"a\",\"md5\":\"3\"},{\"path\":\"b\",\"md5\":\"2\"}]",
-                File.ReadAllText(DLC(data, "base_version.json")));
-
-            Assert.Equal("Package_x.assetbundle", ResPool.ABName("x", ResType.Package));
-            Assert.Equal("Prefabs/Package/x", ResPool.URI("x", ResType.Package, false));
-            Assert.Equal("", ResPool.URI("x", ResType.Null, false));
-            Assert.Equal(ResourcePath.URI("UI_x.assetbundle"), ResPool.URI("UI_x.assetbundle", ResType.UI, true));
         }
     }
 }

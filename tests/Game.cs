@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Start;
 using UnityEngine;
@@ -18,6 +20,16 @@ namespace Tests
         public static string NewDataDir()
         {
             return Path.Combine(Path.GetTempPath(), "arlib-tests", Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>A free port on this machine, for the content server's stand-in.</summary>
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
         }
 
         public static string Boot(string data = null, string domain = NoServer, bool offline = false, bool clearPrefs = false)

@@ -28,16 +28,6 @@ namespace ContentServer
             new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        /// <summary>A free port on this machine, for tests.</summary>
-        public static int FreePort()
-        {
-            var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         void Serve()
         {
             while (mListener.IsListening)

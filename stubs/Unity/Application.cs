@@ -54,8 +54,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get { return Engine.Time; } }
-        public static float deltaTime { get { return Engine.FrameStep; } }
-        public static int frameCount { get { return Engine.FrameCount; } }
     }
 
     public static class Screen

@@ -75,33 +75,6 @@ namespace UnityEngine
             var p = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
             return new Vector3(p.x, p.y, p.z);
         }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                var m = Matrix4x4.TRS(Vector3.zero, this, Vector3.one);
-                float sx = Mathf.Clamp(-m.m12, -1, 1);
-                double ex = Math.Asin(sx), ey, ez;
-                if (Math.Abs(sx) < 0.9999f)
-                {
-                    ey = Math.Atan2(m.m02, m.m22);
-                    ez = Math.Atan2(m.m10, m.m11);
-                }
-                else
-                {
-                    ey = Math.Atan2(-m.m20, m.m00);
-                    ez = 0;
-                }
-                return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-            }
-        }
-
-        static float Deg(double r)
-        {
-            float d = (float)(r * 180.0 / Math.PI);
-            return d < -1e-4f ? d + 360f : Math.Abs(d) < 1e-4f ? 0f : d;
-        }
     }
 
     public struct Matrix4x4

@@ -17,7 +17,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> mCalls = new List<UnityAction>();
         public void AddListener(UnityAction call) { mCalls.Add(call); }
-        public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
         public void RemoveAllListeners() { mCalls.Clear(); }
         public void Invoke() { foreach (var c in mCalls.ToList()) c(); }
     }
@@ -26,7 +25,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> mCalls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { mCalls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { mCalls.Remove(call); }
         public void RemoveAllListeners() { mCalls.Clear(); }
         public void Invoke(T0 arg0) { foreach (var c in mCalls.ToList()) c(arg0); }
     }
@@ -65,10 +63,7 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-    }
+    public class Selectable : MonoBehaviour { }
 
     public class Text : MonoBehaviour
     {
@@ -93,7 +88,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable) onClick.Invoke();
+            onClick.Invoke();
         }
     }
 
@@ -117,7 +112,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable) isOn = !isOn;
+            isOn = !isOn;
         }
     }
 
