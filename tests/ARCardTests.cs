@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Start;
 using UnityEngine;
 using Vuforia;
@@ -12,13 +11,7 @@ namespace Tests
     /// <summary>Jobs 8 to 11 (card menu, viewer, AR scene, models) and the AR part of 14.</summary>
     public class ARCardTests
     {
-        static void OpenMenu(bool boot = true)
-        {
-            if (boot) Game.BootToShelf();
-            Game.Until(() => Game.Shows("\"Animal Cards\""));
-            App.Execute("click Slot3");
-            Game.Until(() => Game.Shows("UIARCardMenu"));
-        }
+        static void OpenMenu(bool boot = true) { Game.OpenBook("Animal Cards", "Slot3", "UIARCardMenu", boot); }
 
         static void OpenScene()
         {

@@ -11,13 +11,7 @@ namespace Tests
     /// <summary>Jobs 12 and 13 (colouring menu and scene).</summary>
     public class ARColouringTests
     {
-        static void OpenMenu(bool boot = true)
-        {
-            if (boot) Game.BootToShelf();
-            Game.Until(() => Game.Shows("\"Colour the Garden\""));
-            App.Execute("click Slot4");
-            Game.Until(() => Game.Shows("UIARGraffitiMenu"));
-        }
+        static void OpenMenu(bool boot = true) { Game.OpenBook("Colour the Garden", "Slot4", "UIARGraffitiMenu", boot); }
 
         static void OpenScene(bool boot = true)
         {

@@ -74,5 +74,14 @@ namespace Tests
             Until(() => Shows("\"Little Bear Sleeps\""));
             return data;
         }
+
+        /// <summary>Taps the book's slot on the shelf (a fresh one unless boot is false) and waits for its menu.</summary>
+        public static void OpenBook(string name, string slot, string menu, bool boot = true)
+        {
+            if (boot) BootToShelf();
+            Until(() => Shows("\"" + name + "\""));
+            App.Execute("click " + slot);
+            Until(() => Shows(menu));
+        }
     }
 }
