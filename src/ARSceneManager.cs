@@ -80,7 +80,7 @@ public abstract class ARSceneManager : MonoBehaviour
     }
 
 
-    protected virtual void OnDestory()
+    protected virtual void OnDestroy()
     {
         mDataSetsList = null;
 	}

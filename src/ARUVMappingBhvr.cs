@@ -126,9 +126,9 @@ public class ARUVMappingBhvr : MonoBehaviour {
 		mPicthRenderer.sharedMaterial.SetFloat ("_yScale", _yScale);
 
 		_xOffset = (1 - _xScale) / 2.0f;
-		// The y offset uses the plain image/texture ratio without xAspectRatio. With the numbers
-		// above it is (1 - 0.703) / 2 = 0.148.
-		_yOffset = (1 - (imageSize.y * 1.0f / textureSize.y)) / 2.0f;
+		// Like the x offset, the y offset centres the scaled patch: with the numbers above it is
+		// (1 - 0.703) / 2 = 0.148.
+		_yOffset = (1 - _yScale) / 2.0f;
 
 		mPicthRenderer.sharedMaterial.SetFloat ("_xOffset", _xOffset);
 		mPicthRenderer.sharedMaterial.SetFloat ("_yOffset", _yOffset);

@@ -13,6 +13,8 @@ public class ApplyShader : MonoBehaviour {
 
     void Apply( Renderer renderer)
     {
+        // A renderer with no material has no shader to find.
+        if (renderer.sharedMaterial == null) return;
         string shaderName = renderer.sharedMaterial.shader.name;
         Shader shader = Shader.Find(shaderName);
         if (shader != null)

@@ -8,7 +8,7 @@ public class FileHelper
     /// <summary>
     /// 写入文件
     /// </summary>
-    public static void WriteFile_Save(string path, byte[] data)
+    public static bool WriteFile_Save(string path, byte[] data)
     {
 
         string pathBase = System.IO.Path.GetDirectoryName(path);
@@ -29,10 +29,12 @@ public class FileHelper
             bw.Flush();
 
             Debug.Log("Save file success :" + path);
+            return true;
         }
         catch (Exception e)
         {
             UnityEngine.Debug.LogError("Save file failed :[ " + e.ToString() + " ]");
+            return false;
         }
         finally
         {

@@ -54,10 +54,9 @@ public class QRScannerBhvr : MonoBehaviour {
     IEnumerator ScanQRCode() {
         while (!isQuit) {
             yield return new WaitForSeconds(0.5f);//vuforia game object initialized callback 应该早于vuforia启动的 真正初始化
-            // If Vuforia has not started by the first tick, scanning ends for good; nothing
-            // restarts it.
+            // Until Vuforia has started, a tick only waits for the next one.
             if (!m_RegisteredFormat) {
-                yield break;
+                continue;
             }
             Image image = CameraDevice.Instance.GetCameraImage(m_PixelFormat);
             bool success = ResolveQRCode(image);

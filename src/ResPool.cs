@@ -77,7 +77,11 @@ public class ResPool : MonoBehaviour {
         else {
             WWW www = new WWW(URI(abName, t, true));
             yield return www;
-            if (string.IsNullOrEmpty(www.error)) {
+            // Another load of the same bundle may have cached it meanwhile.
+            if (mABCache.ContainsKey(abName)) {
+                ab = mABCache[abName];
+            }
+            else if (string.IsNullOrEmpty(www.error)) {
                 ab = www.assetBundle;
                 mABCache.Add(abName, ab);
             }
@@ -202,11 +206,12 @@ public class ResPool : MonoBehaviour {
             }
             yield return www;
             // The version record is replaced and saved only after the file is written, so a failed
-            // download is retried next time.
+            // download or write is retried next time.
             if (www.isDone && string.IsNullOrEmpty(www.error)) {
-                FileHelper.WriteFile_Save(ResourcePath.DLCPath + path, www.bytes);
-                MResVersionProxy.Replace(rItem);
-                MResVersionProxy.Save();
+                if (FileHelper.WriteFile_Save(ResourcePath.DLCPath + path, www.bytes)) {
+                    MResVersionProxy.Replace(rItem);
+                    MResVersionProxy.Save();
+                }
             }
             else {
                 Debug.LogError(www.error);

@@ -130,7 +130,8 @@ public class ResourcePath {
                 uri = uri.Remove(0, "jar:file://".Length);
                 return true;
             }
-            uri = uri.Remove(0, "file://".Length);
+            // A name URI returns unchanged has no scheme to remove.
+            if (uri.StartsWith("file://")) uri = uri.Remove(0, "file://".Length);
             return File.Exists(uri);
         }
         else {

@@ -51,8 +51,10 @@ public class UIARCardScene : UIBhvr {
 
     private void OnTrackingFound(string packageName, string id) {
         mARCard = MARCardProxy.GetByID(packageName, id);
-        // GetByID's result is used without a null check.
-        ui_Text_Title.text = mARCard.name;
+        // A target with no card data leaves the title as it is.
+        if (mARCard != null) {
+            ui_Text_Title.text = mARCard.name;
+        }
         if (mUIShowModel != null) {
             mUIShowModel.gameObject.SetActive(false);
         }

@@ -19,7 +19,7 @@ public class UIARCardView : UIBhvr {
 
     bool isFirst { get { return mViewIndex == 0; } }
     /// <summary>
-    /// For an empty list both isFirst and isLast are true, but ViewModel still indexes item 0.
+    /// For an empty list both isFirst and isLast are true, so both buttons hide and nothing is shown.
     /// </summary>
     bool isLast { get { return mViewIndex >= mViewCount - 1; } }
 
@@ -49,6 +49,9 @@ public class UIARCardView : UIBhvr {
         // Hiding the buttons at the ends keeps mViewIndex inside 0..count-1.
         ui_Btn_Pre.gameObject.SetActive(!isFirst);
         ui_Btn_Next.gameObject.SetActive(!isLast);
+        if (mViewCount == 0) {
+            return;
+        }
         var card = mARCardList[mViewIndex];
         mUIShowModel.ViewModel(card.package, card.id);
         ui_Text_Title.text = card.name;
@@ -78,8 +81,8 @@ public class UIARCardView : UIBhvr {
     }
 
     void OnBtnNextClick() {
-        // Next is ignored while the first model is still loading.
-        if (mUIShowModel.isFirstLoad) {
+        // Next is ignored while the model panel or its first model is still loading.
+        if (mUIShowModel == null || mUIShowModel.isFirstLoad) {
             return;
         }
         mViewIndex++;

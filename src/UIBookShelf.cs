@@ -46,11 +46,12 @@ public class UIBookShelf : UIBhvr
 
         SwitchType(mCurType);
 
-        // With exactly one visible book the shelf opens it straight away instead of waiting for a
-        // tap.
-        if (mViewBooks.Count == 1)
+        // With exactly one visible book the shelf acts on it straight away as a tap would (a missing
+        // package asks to download first); a locked one waits for a tap, so a failed activation
+        // comes back to the shelf.
+        if (mViewBooks.Count == 1 && !MBookProxy.GetLock(mViewBooks[0].id))
         {
-            mBookWidgets[0].EnterBook();
+            mBookWidgets[0].OnClick(mBookWidgets[0].gameObject);
         }
     }
 

@@ -58,16 +58,13 @@ public class UIBookWidget : UIBhvr
 
         ui_TextName.text = mData.name;
 
-        // The lock mark is only updated for downloaded books and otherwise keeps its last state.
+        // The lock mark shows only on downloaded books; a reused slot drops the last book's mark.
         ui_Download.gameObject.SetActive(!isAlreadUp);
 
-        if (isAlreadUp)
-        {
-            ui_IsLock.gameObject.SetActive(isLock);
-        }
+        ui_IsLock.gameObject.SetActive(isAlreadUp && isLock);
     }
 
-    private void OnClick(GameObject go)
+    public void OnClick(GameObject go)
     {
         if (!isAlreadUp)
         {
@@ -96,9 +93,9 @@ public class UIBookWidget : UIBhvr
         {
             // 扫描二维码
             SceneManager.LoadScene("QRScanner");
-            // The handler is added after the scene load is queued; LoadScene finishes on a later
+            // The handler is set after the scene load is queued; LoadScene finishes on a later
             // frame.
-            QRScannerBhvr.OnFinished += QRScannerFinish;
+            QRScannerBhvr.OnFinished = QRScannerFinish;
             UIManager.Instance.OpenPanel("UIActivationHelper");
         }
         else

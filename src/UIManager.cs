@@ -30,6 +30,8 @@ public class UIManager : MonoBehaviour
         {
             List<string> urls = mHistory.Pop();
             OpenPanels(urls);
+            // Reopening recorded the group it closed; going back leaves it out of history.
+            if (urls.Count > 0) mHistory.Pop();
         }
     }
 
@@ -37,6 +39,8 @@ public class UIManager : MonoBehaviour
     {
         // Closes the first open panel whose UIBhvr is a T; only one is closed per call.
         GameObject go = mUIGroup.Find(o => {
+            // Entries can be destroyed elsewhere; those are skipped.
+            if (o == null) return false;
             UIBhvr uibhvr = o.GetComponent<UIBhvr>();
             return uibhvr is T;
         });
@@ -112,6 +116,8 @@ public class UIManager : MonoBehaviour
 
         OpenUI(name, (go) =>
         {
+            // A prefab that failed to load opens nothing.
+            if (go == null) return;
             // The instance is renamed to the prefab name so CloseGroup records a name OpenPanel
             // can load again.
             go.name = name;

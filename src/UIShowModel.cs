@@ -56,16 +56,18 @@ public class UIShowModel : UIBhvr
                 if (pGo == null)
                 {
                     Debug.LogError("can not load model " + subName);
+                    if (ui_Loading != null) ui_Loading.gameObject.SetActive(false);
                     return;
                 }
 
                 // If the view was closed or hidden during the load, nothing is created.
                 if (ui_Model == null || !ui_Model.gameObject.activeInHierarchy)
                 {
-                    pGo.gameObject.SetActive(false);
                     return;
                 }
 
+                // A model from an earlier call that loaded meanwhile gives way to this one.
+                ClearGo();
                 mGo = Instantiate(pGo);
                 mGo.transform.SetParent(ui_Model.transform, false);
 

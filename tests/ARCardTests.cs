@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Start;
 using UnityEngine;
 using Vuforia;
@@ -69,6 +70,13 @@ namespace Tests
             App.Execute("track cat lost");
             Assert.False(model.activeInHierarchy);
             App.Find("UIShowModel/Model/cat(Clone)");
+
+            // Two cards lost in one frame, their models a frame late with DLC on: the viewer shows the last.
+            AppSetting.remote.enableDLC = true;
+            var cards = new[] { "dog", "rabbit" }.Select(c => App.Find("animalcards/" + c).GetComponent<TrackableBehaviour>()).ToList();
+            foreach (var status in new[] { Status.TRACKED, Status.NOT_FOUND }) cards.ForEach(c => c.ChangeStatus(status));
+            Game.Until(() => Game.Shows("rabbit(Clone)"));
+            Assert.False(Game.Shows("dog(Clone)") || Game.Shows("cat(Clone)"));
 
             App.Execute("click Btn_Back");
             Game.Until(() => Engine.ActiveScene == "Main" && Game.Shows("UIARCardMenu"));

@@ -5,6 +5,7 @@ using UnityEngine;
 using Vuforia;
 using Xunit;
 using Dir = Vuforia.CameraDevice.CameraDirection;
+using Status = Vuforia.TrackableBehaviour.Status;
 
 namespace Tests
 {
@@ -51,8 +52,12 @@ namespace Tests
             Assert.True(Game.Shows("Text_Title \"Flower\""));
             App.Execute("track flower_gray found");
             Assert.Equal(1, App.Find("flower_gray/Model Root").transform.childCount);
-            App.Execute("track flower_black found");
-            App.Find("flower_black/Model Root/flower");
+            // Lost and found again before its model has come (a frame late with DLC on): it loads once.
+            AppSetting.remote.enableDLC = true;
+            var black = App.Find("flower_black").GetComponent<TrackableBehaviour>();
+            foreach (var status in new[] { Status.TRACKED, Status.NOT_FOUND, Status.TRACKED }) black.ChangeStatus(status);
+            Game.Run(0.1f);
+            Assert.Equal(1, App.Find("flower_black/Model Root").transform.childCount);
         }
 
         [Fact]
@@ -77,7 +82,7 @@ namespace Tests
             Assert.Equal(0.625f, material.GetFloat("_xScale"));
             Assert.Equal(0.703125f, material.GetFloat("_yScale"), 5);
             Assert.Equal(0.1875f, material.GetFloat("_xOffset"));
-            Assert.Equal(0.03125f, material.GetFloat("_yOffset"), 5);
+            Assert.Equal(0.1484375f, material.GetFloat("_yOffset"), 5);
         }
 
         [Fact]

@@ -131,6 +131,21 @@ namespace Tests
             FileHelper.CreateFile(ResourcePath.DLCPath + "booksconfig.json", "[" + one.TrimEnd(',') + "]");
             Game.Boot(data);
             Game.Until(() => Game.Shows("UIARGraffitiMenu"));
+
+            // A locked one stays on the shelf, so a failed activation comes back to it.
+            MBookProxy.SetLock(1004, true);
+            Game.Boot(data);
+            Game.Until(() => Game.Shows("\"Colour the Garden\""));
+            Game.Run(0.5f);
+            Assert.True(Engine.ActiveScene == "Main" && !Game.Shows("UIActivationHelper"));
+
+            // One whose package is not downloaded (DLC on, none listed) asks first, as a tap does.
+            MBookProxy.SetLock(1004, false);
+            FileHelper.CreateFile(ResourcePath.DLCPath + "base_version.json", "[]");
+            FileHelper.CreateFile(data + "/appconfig/com.example.arlibrary.linuxplayer.json", "{\"enableDLC\":true}");
+            Game.Boot(data, "file://" + data + "/");
+            Game.Until(() => Game.Shows("UICheckBox"));
+            Assert.False(Game.Shows("UIARGraffitiMenu"));
         }
     }
 }

@@ -97,11 +97,14 @@ namespace Tests
 
             GameObject root = null, owl = null, cat = null;
             bool done = false;
+            // A second load before the bundle has come shares it.
             ResPool.Instance.Load<GameObject>("birdcards", ResType.Package, g => root = g, "birdcards");
-            Game.Until(() => root != null);
+            ResPool.Instance.Load<GameObject>("birdcards", ResType.Package, g => owl = g, "owl");
+            Game.Until(() => root != null && owl != null);
             Assert.Equal("owl", root.transform.GetChild(0).GetComponent<ImageTargetBehaviour>().TrackableName);
             // The bundle stays cached.
             File.Delete(DLC(data, "Package_birdcards.assetbundle"));
+            owl = null;
             ResPool.Instance.Load<GameObject>("birdcards", ResType.Package, g => owl = g, "owl");
             Game.Until(() => owl != null);
             Assert.NotNull(owl.GetComponent<ModelBhvr>());

@@ -66,6 +66,7 @@ namespace Tests
         {
             Game.BootToShelf();
             var ui = UIManager.Instance;
+            ui.OpenPanel("UIMissing", null, true); // a panel that fails to load opens nothing
             ui.OpenPanel<UIPrompt>(null, true);
             Engine.Frame();
             ui.Close<UIPrompt>();
@@ -73,11 +74,15 @@ namespace Tests
             Assert.True(Game.Shows("UIBookShelf"));
 
             ui.OpenPanel<UIGuide>();
+            ui.OpenPanel<UIPrompt>();
             Engine.Frame();
-            Assert.False(Game.Shows("UIBookShelf"));
+            Assert.False(Game.Shows("UIBookShelf") || Game.Shows("UIGuide"));
+            ui.Backward();
+            Game.Until(() => Game.Shows("UIGuide"));
+            // A second Backward goes further back, not forward again.
             ui.Backward();
             Game.Until(() => Game.Shows("UIBookShelf"));
-            Assert.False(Game.Shows("UIGuide"));
+            Assert.False(Game.Shows("UIGuide") || Game.Shows("UIPrompt"));
 
             // An empty group is recorded too, so Backward after it reopens nothing.
             ui.CloseGroup();

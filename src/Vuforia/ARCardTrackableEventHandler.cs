@@ -77,7 +77,7 @@ namespace Vuforia {
                 GameObject go = GameObject.Instantiate(pGo);
                 go.transform.SetParent (mModelGo.transform, false);
                 ModelBhvr mb = go.GetComponent<ModelBhvr> ();
-                mb.PlayPeiYinOnAwake = true;
+                if (mb != null) mb.PlayPeiYinOnAwake = true;
                 // Halves the prefab's own scale.
                 go.transform.localScale = go.transform.localScale * 0.5f;
             }, mTrackabkeName);

@@ -21,6 +21,7 @@ namespace Vuforia
         private GameObject mModelGo;
 
         private string mTrackabkeName;
+        private bool mLoading;
 
         void Start()
         {
@@ -81,8 +82,9 @@ namespace Vuforia
                 mModelGo.transform.SetParent(transform, false);
             }
 
-            // Loads only once per target; later finds only show the model again.
-            if (mModelGo.transform.childCount == 0)
+            // Loads only once per target, not again while a load is under way; later finds only
+            // show the model again.
+            if (mModelGo.transform.childCount == 0 && !mLoading)
             {
                 // load
                 LoadModel();
@@ -109,7 +111,9 @@ namespace Vuforia
 
         private void LoadModel()
         {
+            mLoading = true;
             ResPool.Instance.Load<GameObject>(mPackageName, ResType.Package, pGo => {
+                mLoading = false;
                 if (pGo == null)
                 {
                     Debug.LogError("can not load model " + mTrackabkeName);
