@@ -20,7 +20,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 	private bool isDebug = false;
 
 	private GameObject mQuad;
-	private Renderer mPicthRenderer;
+	private Renderer mPatchRenderer;
 	private Texture2D mPatchTexture = null;
 	private MeshRenderer mQuadMeshRenderer;
 	private TextureRenderer mTextureRender;
@@ -37,7 +37,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 	public float _xOffset = 0.0f;
 	public float _yOffset = 0.0f;
 
-	private Material mPicthMat;
+	private Material mPatchMat;
 
 	private bool mQuadInScreen = false;
 
@@ -87,7 +87,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 		mQuadMeshRenderer = (MeshRenderer)mQuad.GetComponent<MeshRenderer> ();
 
 		if (isDebug) {
-			mQuadMeshRenderer.sharedMaterial = mPicthMat;
+			mQuadMeshRenderer.sharedMaterial = mPatchMat;
 		} else {
 			mQuadMeshRenderer.sharedMaterial = new Material (Shader.Find ("Sprites/Default"));
 			Texture2D tmptext = (Texture2D)Resources.Load<Texture2D>("Textures/ARAlignTips");
@@ -99,7 +99,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 	private void InitMat()
 	{
 		Shader sr = Shader.Find ("Custom/CameraTargetPatch");
-		mPicthMat = new Material(sr);
+		mPatchMat = new Material(sr);
 	}
 
 	private void InitSizeAndScale()
@@ -122,16 +122,16 @@ public class ARUVMappingBhvr : MonoBehaviour {
 		_xScale = (imageSize.x *1.0f) / (textureSize.x * 1.0f);
 		_yScale = (imageSize.y * 1.0f) / (textureSize.y * 1.0f) * xAspectRatio;
 
-		mPicthRenderer.sharedMaterial.SetFloat ("_xScale", _xScale);
-		mPicthRenderer.sharedMaterial.SetFloat ("_yScale", _yScale);
+		mPatchRenderer.sharedMaterial.SetFloat ("_xScale", _xScale);
+		mPatchRenderer.sharedMaterial.SetFloat ("_yScale", _yScale);
 
 		_xOffset = (1 - _xScale) / 2.0f;
 		// Like the x offset, the y offset centres the scaled patch: with the numbers above it is
 		// (1 - 0.703) / 2 = 0.148.
 		_yOffset = (1 - _yScale) / 2.0f;
 
-		mPicthRenderer.sharedMaterial.SetFloat ("_xOffset", _xOffset);
-		mPicthRenderer.sharedMaterial.SetFloat ("_yOffset", _yOffset);
+		mPatchRenderer.sharedMaterial.SetFloat ("_xOffset", _xOffset);
+		mPatchRenderer.sharedMaterial.SetFloat ("_yOffset", _yOffset);
 	}
 
 
@@ -144,12 +144,12 @@ public class ARUVMappingBhvr : MonoBehaviour {
 
 		foreach (Renderer r in PicthRenderers) {
 			// All patch renderers share one material, so the floats and textures set through
-			// mPicthRenderer reach every one of them.
-			r.sharedMaterial = mPicthMat;
+			// mPatchRenderer reach every one of them.
+			r.sharedMaterial = mPatchMat;
 		}
 
 		if (PicthRenderers.Length > 0) {
-			mPicthRenderer = PicthRenderers [0];
+			mPatchRenderer = PicthRenderers [0];
 		}
 	}
 
@@ -263,8 +263,8 @@ public class ARUVMappingBhvr : MonoBehaviour {
 				_yOffset -= 0.02f;
 			}
 
-			mPicthRenderer.sharedMaterial.SetFloat ("_xOffset", _xOffset);
-			mPicthRenderer.sharedMaterial.SetFloat ("_yOffset", _yOffset);
+			mPatchRenderer.sharedMaterial.SetFloat ("_xOffset", _xOffset);
+			mPatchRenderer.sharedMaterial.SetFloat ("_yOffset", _yOffset);
 		}
 	}
 	#endregion
@@ -284,15 +284,15 @@ public class ARUVMappingBhvr : MonoBehaviour {
 
 	private void UpQuadInScreen()
 	{
-		Vector3 worldPostion = mQuad.transform.position;
+		Vector3 worldPosition = mQuad.transform.position;
 		float extentsX = mQuadMeshRenderer.bounds.extents.x;
 		float extentsZ = mQuadMeshRenderer.bounds.extents.z;
 		// The corners come from the axis-aligned bounds along world axes, not from the quad's own
 		// axes.
-		Vector3 LBPos = worldPostion + extentsX *  Vector3.left + extentsZ * Vector3.forward ;
-		Vector3 RBPos = worldPostion + extentsX * Vector3.right + extentsZ * Vector3.forward;
-		Vector3 LTPos = worldPostion + extentsX *  Vector3.left + extentsZ * Vector3.back ;
-		Vector3 RTPos = worldPostion +extentsX *  Vector3.right + extentsZ * Vector3.back;
+		Vector3 LBPos = worldPosition + extentsX *  Vector3.left + extentsZ * Vector3.forward ;
+		Vector3 RBPos = worldPosition + extentsX * Vector3.right + extentsZ * Vector3.forward;
+		Vector3 LTPos = worldPosition + extentsX *  Vector3.left + extentsZ * Vector3.back ;
+		Vector3 RTPos = worldPosition +extentsX *  Vector3.right + extentsZ * Vector3.back;
 			
 		Vector3 LBScreenPos = Camera.main.WorldToScreenPoint(LBPos);
 		Vector3 RBScreenPos = Camera.main.WorldToScreenPoint(RBPos);
@@ -310,7 +310,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 	}
 
 	private void UpMaterialMVP () {
-		if (mPicthRenderer == null) {
+		if (mPatchRenderer == null) {
 			return;
 		}
 
@@ -319,7 +319,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 		Matrix4x4 viewMat = Camera.main.worldToCameraMatrix;
 		Matrix4x4 modelMat = mQuad.GetComponent<Renderer>().localToWorldMatrix;
 		Matrix4x4 MVPMat = projMat * viewMat * modelMat;
-		mPicthRenderer.sharedMaterial.SetMatrix ("_MATRIX_MVP", MVPMat);
+		mPatchRenderer.sharedMaterial.SetMatrix ("_MATRIX_MVP", MVPMat);
 	}
 
 
@@ -339,7 +339,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 
 	private void PatchVideoTexture()
 	{
-		if (mPicthRenderer == null || mQuad == null) {
+		if (mPatchRenderer == null || mQuad == null) {
 			return;
 		}
 		if (mPatchTexture == null) {
@@ -347,7 +347,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 			return;
 		}
 
-		mPicthRenderer.sharedMaterial.mainTexture = mPatchTexture;
+		mPatchRenderer.sharedMaterial.mainTexture = mPatchTexture;
 	}
 
 	private void PatchTexture(float delay = 0)
@@ -381,7 +381,7 @@ public class ARUVMappingBhvr : MonoBehaviour {
 		// later.
 		mPatchTexture2d.Apply ();
         yield return 0;
-        mPicthRenderer.sharedMaterial.mainTexture = mPatchTexture2d;
+        mPatchRenderer.sharedMaterial.mainTexture = mPatchTexture2d;
 		ShowRenderers (true);
     }
 

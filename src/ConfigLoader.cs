@@ -6,7 +6,7 @@ using LitJson;
 public static class ConfigLoader
 {
     private static int    CUR_WORK_COUNT  = 0;
-    private static int    MAX_PAIALLEL    = 3;
+    private static int    MAX_PARALLEL    = 3;
 
     public static Coroutine LoadJsonFile(string jsonFileName, Action<string> onLoaded)
     {

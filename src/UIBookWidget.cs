@@ -59,14 +59,14 @@ public class UIBookWidget : UIBhvr
         ui_TextName.text = mData.name;
 
         // The lock mark shows only on downloaded books; a reused slot drops the last book's mark.
-        ui_Download.gameObject.SetActive(!isAlreadUp);
+        ui_Download.gameObject.SetActive(!isAlreadyUp);
 
-        ui_IsLock.gameObject.SetActive(isAlreadUp && isLock);
+        ui_IsLock.gameObject.SetActive(isAlreadyUp && isLock);
     }
 
     public void OnClick(GameObject go)
     {
-        if (!isAlreadUp)
+        if (!isAlreadyUp)
         {
             // Opened additively so the shelf stays open under the confirm dialog.
             UIManager.Instance.OpenPanel<UICheckBox>((panel)=> {
@@ -109,7 +109,7 @@ public class UIBookWidget : UIBhvr
         // Waits one frame before checking and starting the download.
         yield return 0;
 
-        if (!isAlreadUp)
+        if (!isAlreadyUp)
         {
             MResVersion rItem = MResVersionProxy.GetRemote(ResPool.ABName(mBookData.res_id, ResType.Package));
 
@@ -122,7 +122,7 @@ public class UIBookWidget : UIBhvr
             UIManager.Instance.Close<UIDownload>();
 
             // Enters only if the download actually brought the package up to date.
-            if (isAlreadUp)
+            if (isAlreadyUp)
                 EnterBook();
         }
     }
@@ -178,7 +178,7 @@ public class UIBookWidget : UIBhvr
 
     #endregion
 
-    private bool isAlreadUp { get { return MResVersionProxy.AlreadyUp(ResPool.ABName(mBookData.res_id, ResType.Package)); } }
+    private bool isAlreadyUp { get { return MResVersionProxy.AlreadyUp(ResPool.ABName(mBookData.res_id, ResType.Package)); } }
 
     private bool isLock { get { return MBookProxy.GetLock(mData.id); } }
 }

@@ -13,7 +13,7 @@ namespace Vuforia {
 		private TrackableBehaviour mTrackableBehaviour;
         private string mPackageName;
         private GameObject mModelGo;
-        private string mTrackabkeName;
+        private string mTrackableName;
 
 
         void Start () {
@@ -38,19 +38,19 @@ namespace Vuforia {
                 if(null != OnTracked) {
                     // OnTrackingFound sets the trackable name first, so found events always carry
                     // it; a loss before any find passes null.
-                    OnTracked(mPackageName, mTrackabkeName);
+                    OnTracked(mPackageName, mTrackableName);
                 }
 			} else {
 				OnTrackingLost ();
                 if(null != OnLosted) {
-                    OnLosted(mPackageName, mTrackabkeName);
+                    OnLosted(mPackageName, mTrackableName);
                 }
             }
         }
 
         private void OnTrackingFound() {
             Debug.Log ("Trackable " + mTrackableBehaviour.TrackableName + " found");
-            mTrackabkeName = mTrackableBehaviour.TrackableName;
+            mTrackableName = mTrackableBehaviour.TrackableName;
             // The root is created and its model loaded only on the first find; later finds just
             // reactivate it.
             if(null == mModelGo) {
@@ -71,7 +71,7 @@ namespace Vuforia {
         private void LoadModel () {
             ResPool.Instance.Load<GameObject> (mPackageName, ResType.Package, (GameObject pGo) => {
                 if(null == pGo) {
-                    Debug.LogError ("can not load model " + mTrackabkeName);
+                    Debug.LogError ("can not load model " + mTrackableName);
                     return;
                 }
                 GameObject go = GameObject.Instantiate(pGo);
@@ -80,7 +80,7 @@ namespace Vuforia {
                 if (mb != null) mb.PlayPeiYinOnAwake = true;
                 // Halves the prefab's own scale.
                 go.transform.localScale = go.transform.localScale * 0.5f;
-            }, mTrackabkeName);
+            }, mTrackableName);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Vuforia
         private string mPackageName;
         private GameObject mModelGo;
 
-        private string mTrackabkeName;
+        private string mTrackableName;
         private bool mLoading;
 
         void Start()
@@ -52,14 +52,14 @@ namespace Vuforia
 
                 // The name is set in OnTrackingFound, so it is current before listeners get it.
                 if (OnTracked != null)
-                    OnTracked(mPackageName, mTrackabkeName);
+                    OnTracked(mPackageName, mTrackableName);
             }
             else
             {
                 OnTrackingLost();
 
                 if (OnLosted != null)
-                    OnLosted(mPackageName, mTrackabkeName);
+                    OnLosted(mPackageName, mTrackableName);
             }
         }
 
@@ -72,7 +72,7 @@ namespace Vuforia
             Debug.Log("Trackable " + mTrackableBehaviour.TrackableName +
                       " found");
             // Gray and black variants of a target share one model name.
-            mTrackabkeName = mTrackableBehaviour.TrackableName
+            mTrackableName = mTrackableBehaviour.TrackableName
                   .Replace("_gray", string.Empty)
                   .Replace("_black", string.Empty);
 
@@ -116,15 +116,15 @@ namespace Vuforia
                 mLoading = false;
                 if (pGo == null)
                 {
-                    Debug.LogError("can not load model " + mTrackabkeName);
+                    Debug.LogError("can not load model " + mTrackableName);
                     return;
                 }
 
                 GameObject go = GameObject.Instantiate(pGo) as GameObject;
-                go.name = mTrackabkeName;
+                go.name = mTrackableName;
                 // Placed under the root, so it follows the root's show and hide state.
                 go.transform.SetParent(mModelGo.transform, false);
-            }, mTrackabkeName);
+            }, mTrackableName);
         }
 
         #endregion
