@@ -62,8 +62,7 @@ public abstract class ARSceneManager : MonoBehaviour
                 Debug.LogError(packageName);
                 return;
             }  
-            GameObject
-            go = Instantiate(pGo);
+            GameObject go = Instantiate(pGo);
             // ARCardTrackableEventHandler takes its package name from its parent's name.
             go.name = packageName;
             --loadActiveTargetIndex;

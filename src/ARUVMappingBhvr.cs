@@ -84,14 +84,13 @@ public class ARUVMappingBhvr : MonoBehaviour {
 		mQuad.gameObject.name = "mQuad";
 		mQuadQuaternion = mQuad.transform.localRotation;
 
-		mQuadMeshRenderer = (MeshRenderer)mQuad.GetComponent<MeshRenderer> ();
+		mQuadMeshRenderer = mQuad.GetComponent<MeshRenderer> ();
 
 		if (isDebug) {
 			mQuadMeshRenderer.sharedMaterial = mPatchMat;
 		} else {
 			mQuadMeshRenderer.sharedMaterial = new Material (Shader.Find ("Sprites/Default"));
-			Texture2D tmptext = (Texture2D)Resources.Load<Texture2D>("Textures/ARAlignTips");
-			mQuadMeshRenderer.sharedMaterial.mainTexture = tmptext;
+			mQuadMeshRenderer.sharedMaterial.mainTexture = Resources.Load<Texture2D>("Textures/ARAlignTips");
 		}
 
 	}

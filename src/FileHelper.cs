@@ -55,20 +55,19 @@ public class FileHelper
         StreamWriter os = null;
         try
         {
-            string csvpath = path;
-            bool isnew = false;
-            if (File.Exists(csvpath))
+            bool exists = false;
+            if (File.Exists(path))
             {
-                isnew = true;
-                fls = new FileStream(csvpath, FileMode.Append);
+                exists = true;
+                fls = new FileStream(path, FileMode.Append);
             }
             else
             {
-                isnew = false;
-                fls = new FileStream(csvpath, FileMode.Create);
+                exists = false;
+                fls = new FileStream(path, FileMode.Create);
             }
             os = new StreamWriter(fls);
-            if (!isnew)
+            if (!exists)
             {
                 os.WriteLine("S/R, Function, Size(byte)");
             }
@@ -222,17 +221,13 @@ public class FileHelper
         StreamWriter os = null;
         try
         {
-            string csvpath = path;
-            bool isnew = false;
-            if (File.Exists(csvpath))
+            if (File.Exists(path))
             {
-                isnew = true;
-                fls = new FileStream(csvpath, FileMode.Append);
+                fls = new FileStream(path, FileMode.Append);
             }
             else
             {
-                isnew = false;
-                fls = new FileStream(csvpath, FileMode.Create);
+                fls = new FileStream(path, FileMode.Create);
             }
             os = new StreamWriter(fls);
             os.WriteLine(data);
@@ -261,17 +256,13 @@ public class FileHelper
         StreamWriter os = null;
         try
         {
-            string csvpath = path;
-            bool isnew = false;
-            if (File.Exists(csvpath))
+            if (File.Exists(path))
             {
-                isnew = true;
-                fls = new FileStream(csvpath, FileMode.Truncate);
+                fls = new FileStream(path, FileMode.Truncate);
             }
             else
             {
-                isnew = false;
-                fls = new FileStream(csvpath, FileMode.Create);
+                fls = new FileStream(path, FileMode.Create);
             }
             os = new StreamWriter(fls, System.Text.Encoding.UTF8);
             os.WriteLine(data);

@@ -37,7 +37,7 @@ public class GameMain : MonoBehaviour {
         yield return new WaitForSeconds(1);
 
 	    bool NetWorkReachable = !(Application.internetReachability == NetworkReachability.NotReachable);
-	    bool isFirstEnterGame = PlayerPrefs.GetInt (IsFirstEnterGameKey, 1) == 1 ? true : false;
+	    bool isFirstEnterGame = PlayerPrefs.GetInt (IsFirstEnterGameKey, 1) == 1;
 
 	    if (!NetWorkReachable && isFirstEnterGame) {
 		    UIManager.Instance.OpenPanel<UIPrompt>(null, true);

@@ -23,7 +23,7 @@ public class GlobalFunction {
             CameraDevice.Instance.Stop();
             CameraDevice.Instance.Deinit();
 
-            bool success = CameraDevice.Instance.Init(mCamDir);
+            CameraDevice.Instance.Init(mCamDir);
             // Start camera again
             CameraDevice.Instance.Start();
         

@@ -106,12 +106,9 @@ public class UIBookShelf : UIBhvr
         else return;
 
         // 更换页的判断条件
-        Vector2 move = swipe.Move;
-        Debug.Log(move);
-        float velocity = swipe.Velocity;
-        FingerGestures.SwipeDirection direction = swipe.Direction;
+        Debug.Log(swipe.Move);
 
-        SwitchPage(direction);
+        SwitchPage(swipe.Direction);
     }
 
     /// <summary>

@@ -31,8 +31,7 @@ public sealed class WWWLoaderEx : MonoBehaviour
 		}
         string uri = ResourcePath.URI(fileName);
         WWW www = new WWW(uri);
-        Coroutine label = Instance.StartCoroutine(Instance.WaitForLoad(www, loaded, error));
-		return label;
+        return Instance.StartCoroutine(Instance.WaitForLoad(www, loaded, error));
 	}
 	
 	private IEnumerator WaitForLoad(WWW www, Action<WWW> loaded, Action<WWW> error)

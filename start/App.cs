@@ -75,7 +75,7 @@ namespace Start
                     break;
                 case "swipe":
                     // The finger moves DX, DY pixels within one frame.
-                    FingerGestures.Swipe(new Vector2(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(rest, CultureInfo.InvariantCulture)), Engine.FrameStep);
+                    FingerGestures.Swipe(new Vector2(float.Parse(arg, CultureInfo.InvariantCulture), float.Parse(rest, CultureInfo.InvariantCulture)));
                     break;
                 case "pause":
                 case "resume":

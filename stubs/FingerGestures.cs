@@ -8,7 +8,6 @@ public class Gesture { }
 public class SwipeGesture : Gesture
 {
     public Vector2 Move { get; set; }
-    public float Velocity { get; set; }
     public FingerGestures.SwipeDirection Direction { get; set; }
 }
 
@@ -26,12 +25,12 @@ public static class FingerGestures
     static readonly SwipeDirection[] Sectors = { SwipeDirection.Right, SwipeDirection.RightUp, SwipeDirection.Up,
         SwipeDirection.LeftUp, SwipeDirection.Left, SwipeDirection.LeftDown, SwipeDirection.Down, SwipeDirection.RightDown };
 
-    /// <summary>Recognizes a swipe of that move made in that many seconds; no move is no swipe.</summary>
-    public static void Swipe(Vector2 move, float seconds)
+    /// <summary>Recognizes a swipe of that move; no move is no swipe.</summary>
+    public static void Swipe(Vector2 move)
     {
         if (move.magnitude == 0) return;
         int sector = (int)Math.Round(Math.Atan2(move.y, move.x) / (Math.PI / 4));
-        var gesture = new SwipeGesture { Move = move, Velocity = move.magnitude / seconds, Direction = Sectors[(sector + 8) % 8] };
+        var gesture = new SwipeGesture { Move = move, Direction = Sectors[(sector + 8) % 8] };
         if (OnGestureEvent != null) OnGestureEvent(gesture);
     }
 }

@@ -120,7 +120,7 @@ namespace Vuforia
                     return;
                 }
 
-                GameObject go = GameObject.Instantiate(pGo) as GameObject;
+                GameObject go = GameObject.Instantiate(pGo);
                 go.name = mTrackableName;
                 // Placed under the root, so it follows the root's show and hide state.
                 go.transform.SetParent(mModelGo.transform, false);
