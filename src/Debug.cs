@@ -9,7 +9,7 @@ public class Debug{
     public const int Level_Error_Warning = 2;
     public const int Level_Error_Warning_Log = 3;
 
-    static int logLevel = 3;
+    static int logLevel = Level_Error_Warning_Log;
     /// <summary>
     /// log 长度
     /// </summary>
