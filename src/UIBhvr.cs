@@ -17,16 +17,16 @@ public class UIBhvr : MonoBehaviour {
         var type_view = view.GetType();
         // Only public instance fields are found by GetFields.
         var fields = type_view.GetFields();
-        foreach (var i in fields) {
-            if (i.Name.Contains("ui_")) {
+        foreach (var field in fields) {
+            if (field.Name.Contains("ui_")) {
                 // A field "ui_Btn_Back" is matched to a child named "Btn_Back" with the field's
                 // type.
-                var res = ToolsEx.FindScriptInChild(this.gameObject, i.FieldType, i.Name.Replace("ui_", string.Empty));
+                var res = ToolsEx.FindScriptInChild(this.gameObject, field.FieldType, field.Name.Replace("ui_", string.Empty));
                 if (res == null) {
-                    Debug.LogError(i.Name + ". is not find in " + type_view.Name);
+                    Debug.LogError(field.Name + ". is not find in " + type_view.Name);
                 }
                 else {
-                    i.SetValue(view, res);
+                    field.SetValue(view, res);
                 }
             }
         }

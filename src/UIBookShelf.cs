@@ -129,7 +129,7 @@ public class UIBookShelf : UIBhvr
             case FingerGestures.SwipeDirection.Left:
             case FingerGestures.SwipeDirection.LeftDown:
             case FingerGestures.SwipeDirection.LeftUp:
-                LastPage();
+                PreviousPage();
                 break;
             default:
                 break;
@@ -147,7 +147,7 @@ public class UIBookShelf : UIBhvr
         }
     }
 
-    private void LastPage()
+    private void PreviousPage()
     {
         if (mPageIndex > 0)
         {

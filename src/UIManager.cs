@@ -28,10 +28,10 @@ public class UIManager : MonoBehaviour
     {
         if (mHistory.Count > 0)
         {
-            List<string> urls = mHistory.Pop();
-            OpenPanels(urls);
+            List<string> names = mHistory.Pop();
+            OpenPanels(names);
             // Reopening recorded the group it closed; going back leaves it out of history.
-            if (urls.Count > 0) mHistory.Pop();
+            if (names.Count > 0) mHistory.Pop();
         }
     }
 
