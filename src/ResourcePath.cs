@@ -4,7 +4,7 @@ using UnityEngine;
 public class ResourcePath {
 
     /// <summary>
-    /// Set by the two-argument URI, but no shown code reads it.
+    /// Set by the two-argument URI; nothing reads it.
     /// </summary>
     static bool sysc;
     static bool mUseDLC = true;

@@ -80,8 +80,8 @@ public class UIARGraffitiScene : UIBhvr {
             var graffitiRoot = GameObject.Find(packageName) ;
             // The true argument searches inactive children too.
             var bhvr = graffitiRoot.GetComponentInChildren<ARUVMappingBhvr>(true);
-            // The model is enlarged threefold each time tracking is lost, so repeated losses keep
-            // growing it.
+            // The model is enlarged threefold for the viewer; it leaves the page's root, so the next
+            // find loads a fresh one.
             if (bhvr != null) {
                 //启动显示
                 bhvr.ShowRenderers(true);

@@ -9,7 +9,7 @@ using Status = Vuforia.TrackableBehaviour.Status;
 
 namespace Tests
 {
-    /// <summary>Jobs 8 to 11 (card menu, viewer, AR scene, models) and the AR part of 14.</summary>
+    /// <summary>The card menu, viewer, AR scene and models, and camera focus in the AR scene.</summary>
     public class ARCardTests
     {
         static void OpenMenu(bool boot = true) { Game.OpenBook("Animal Cards", "Slot3", "UIARCardMenu", boot); }

@@ -9,7 +9,7 @@ using Status = Vuforia.TrackableBehaviour.Status;
 
 namespace Tests
 {
-    /// <summary>Jobs 12 and 13 (colouring menu and scene).</summary>
+    /// <summary>The colouring menu and scene.</summary>
     public class ARColouringTests
     {
         static void OpenMenu(bool boot = true) { Game.OpenBook("Colour the Garden", "Slot4", "UIARGraffitiMenu", boot); }

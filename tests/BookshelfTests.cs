@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 4, 5 and 6: the shelf's pages, swipes, type toggles and search, its slots, and opening a book.</summary>
+    /// <summary>The shelf's pages, swipes, type toggles and search, its slots, and opening a book.</summary>
     public class BookshelfTests
     {
         static bool Active(string path)

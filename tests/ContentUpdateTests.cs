@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 3, 5 (a book's download) and 15 (bundles), on the content server stand-in.</summary>
+    /// <summary>The content update at start, a book's download and loads from bundles, on the content server stand-in.</summary>
     public class ContentUpdateTests
     {
         /// <summary>A copy of the sample folder, its app config pointed at a free port.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 16, 17 and 18: logging levels, files, frame callbacks.</summary>
+    /// <summary>Logging levels, files, frame callbacks.</summary>
     public class HelpersTests
     {
         static string LogAll(int level)

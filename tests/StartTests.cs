@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 1 (start), job 2 (local data) and the panel history of job 15.</summary>
+    /// <summary>The start, local data and the panel history.</summary>
     public class StartTests
     {
         [Fact]
