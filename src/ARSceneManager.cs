@@ -25,7 +25,7 @@ public abstract class ARSceneManager : MonoBehaviour
     /// 是否已经注册了Format回调
     /// </summary>
     private bool m_RegisteredFormat;
-    private int loadActiveTargetIndex;
+    private int loadActiveTargetCount;
 
 
     protected static void Load(List<string> dataSetsList, string sceneName)
@@ -44,7 +44,7 @@ public abstract class ARSceneManager : MonoBehaviour
             {
                 // One pending load per package; each successful callback decrements it, and
                 // completion fires when it reaches zero.
-                ++loadActiveTargetIndex;
+                ++loadActiveTargetCount;
                 SetActiveTarget(packageName);
             }
         }
@@ -65,8 +65,8 @@ public abstract class ARSceneManager : MonoBehaviour
             GameObject go = Instantiate(pGo);
             // ARCardTrackableEventHandler takes its package name from its parent's name.
             go.name = packageName;
-            --loadActiveTargetIndex;
-            if (loadActiveTargetIndex == 0)
+            --loadActiveTargetCount;
+            if (loadActiveTargetCount == 0)
             {
                 LoadActiveTargetComplete();
             }  
