@@ -23,7 +23,7 @@ public class MBookProxy
         if(type == MBook.Type.All)
             return list;
 
-        return list.FindAll(o => !((type & o.mType) == 0));
+        return list.FindAll(o => (type & o.mType) != 0);
     }
 
     public static List<MBook> GetSubListByName(MBook.Type type, string bookName)

@@ -97,13 +97,9 @@ public class UIBookShelf : UIBhvr
 
     private void OnSwipeHandler(Gesture e)
     {
-        SwipeGesture swipe;
+        SwipeGesture swipe = e as SwipeGesture;
         // Only swipes turn pages; every other gesture from the shared event is ignored.
-        if (e is SwipeGesture)
-        {
-            swipe = e as SwipeGesture;
-        }
-        else return;
+        if (swipe == null) return;
 
         // 更换页的判断条件
         Debug.Log(swipe.Move);
