@@ -39,10 +39,12 @@ namespace Tests
             return data;
         }
 
-        /// <summary>Runs frames until the condition holds; fails past the game-time limit.</summary>
+        /// <summary>Runs frames until the condition holds; fails once that many seconds have passed in
+        /// game time and in real time, as network calls take real time.</summary>
         public static void Until(Func<bool> condition, float seconds = 20f)
         {
-            for (float t = 0; t < seconds; t += Engine.FrameStep)
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            for (float t = 0; t < seconds || watch.Elapsed.TotalSeconds < seconds; t += Engine.FrameStep)
             {
                 if (condition()) return;
                 Engine.Frame();
