@@ -55,15 +55,13 @@ public class FileHelper
         StreamWriter os = null;
         try
         {
-            bool exists = false;
-            if (File.Exists(path))
+            bool exists = File.Exists(path);
+            if (exists)
             {
-                exists = true;
                 fls = new FileStream(path, FileMode.Append);
             }
             else
             {
-                exists = false;
                 fls = new FileStream(path, FileMode.Create);
             }
             os = new StreamWriter(fls);
